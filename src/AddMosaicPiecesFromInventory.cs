@@ -31,7 +31,7 @@ public class AddMosaicPiecesFromInventory : MonoBehaviour, ISelectable
         // Three load states. Rug moved but puzzle not started: the insert collider is on and only
         // pieces already entered are shown. Started or later: all pieces show and both colliders
         // are off. Otherwise nothing is shown.
-        if (puzzleState == PuzzleState.NotStarted &&
+        if (puzzleState == PuzzleState.Unstarted &&
         PersistentData.Instance.RugMoved)
         {
             _Collider.enabled = true;

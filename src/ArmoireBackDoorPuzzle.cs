@@ -53,7 +53,7 @@ public class ArmoireBackDoorPuzzle : MonoBehaviour, IPuzzle
         PuzzleState currentState = PersistentData.Instance.GetPuzzleState(this);
         
         // Relies on PuzzleState values being ordered by progress.
-        if (currentState > PuzzleState.NotStarted)
+        if (currentState > PuzzleState.Unstarted)
         {
             _MissingPiece.gameObject.SetActive(true);
         }

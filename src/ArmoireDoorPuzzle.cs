@@ -44,7 +44,7 @@ public class ArmoireDoorPuzzle : MonoBehaviour, IPuzzle
     [SerializeField]
     private float _DegreeInterval = 20f;
 
-    private PuzzleState _CurrentState = PuzzleState.NotStarted;
+    private PuzzleState _CurrentState = PuzzleState.Unstarted;
 
     private bool _HasGivenHint = false;
 

@@ -31,7 +31,7 @@ public class BathroomRugSlide : MonoBehaviour, ISelectable
     private Waypoint _WaypointRequirement;
 
     [SerializeField]
-    private MissingPuzzlePieceHandler _MissingPuzzlePieceHandler;
+    private AddMosaicPiecesFromInventory _MissingPuzzlePieceHandler;
 
     [SerializeField]
     private AudioSource _AudioSource;
@@ -114,6 +114,7 @@ public class BathroomRugSlide : MonoBehaviour, ISelectable
                 _HighlightedGameObject.SetActive(false);
 
                 _MissingPuzzlePieceHandler.gameObject.SetActive(true);
+                _MissingPuzzlePieceHandler.HandleRugMoved();
                 _TilePuzzleCollider.enabled = true;
             }
         }

@@ -33,7 +33,7 @@ public class DrawerSelector : MonoBehaviour , ISelectable
 			{
 				// Closing waits for the interior's own animation to reach Complete before the
 				// interior is hidden.
-				if(_ShowDrawerInterior.CurrentState == SelectableObject.AnimationState.Complete)
+				if(_ShowDrawerInterior.CurrentState == SelectableObject.State.AtOrigin)
 				{
 					_ShowDrawerInterior.gameObject.SetActive(false);
 					triggered = false;

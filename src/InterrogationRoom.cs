@@ -129,6 +129,13 @@ public class InterrogationRoom : MonoBehaviour
 	public void StartTutorial()
 	{
 		_TutorialObject.SetActive (true);
+		FindObjectOfType<InterrogationRoom_File> ().OnPageTurned += HandlePageTurned;
+	}
+
+	private void HandlePageTurned()
+	{
+		PersistentData.Instance.StoryProgress = LinearStoryProgress.TutorialComplete;
+		HandleProgress ();
 	}
 
 	public void StartRecording()

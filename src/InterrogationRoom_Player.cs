@@ -56,6 +56,8 @@ public class InterrogationRoom_Player : MonoBehaviour
 		// Item inspection ends by invoking this delegate, so the state stored before selecting is
 		// restored.
 		HandleTryingToExitSelectionItem += InternalHandleTryingToExitSelectionItem;
+		HandleTransitionToIAPScene += TransitionToIAPScene;
+		HandleTransitionFromIAPScene += TransitionFromIAPScene;
 
 		_CursorRenderer.material = _DefaultInspectionCursor;
     }
@@ -89,6 +91,8 @@ public class InterrogationRoom_Player : MonoBehaviour
 
 		var vis = _IAPScene.GetComponentInChildren<IAPVisual>();
 		vis.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+		IAPManager.Instance.OnSuccessfulPurchase -= OnSuccessfulPurchase;
+		IAPManager.Instance.OnSuccessfulPurchase += OnSuccessfulPurchase;
 	}
 
 	void TransitionFromIAPScene()

@@ -55,7 +55,7 @@ public class InventoryMenuItem : MonoBehaviour, ISelectable
         // except inspection.
         if (_IsCarousel)
         {
-            if (_InventoryRoom.InventoryState == InventoryRoom.State.InventoryBrowse)
+            if (_InventoryRoom.InventoryState == InventoryRoom.State.ItemCarousel)
             {
                 _State = State.Selected;
                 GameInstance.Instance.CurrentPlayer.PlayInspectInventoryMenuItemClip();

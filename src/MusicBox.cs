@@ -116,7 +116,7 @@ public class MusicBox : MonoBehaviour
 
 	void HandleSwipeEvent(SwipeType inSwipeType)
 	{
-		if (inSwipeType == SwipeType.HorizontalNegative || inSwipeType == SwipeType.Horizontal)
+		if (inSwipeType == SwipeType.HorizontalNegative || inSwipeType == SwipeType.HorizontalPositive)
 		{
 			_WaitForClick = true;
 			// Only the first horizontal swipe counts. The handler is added again on the next

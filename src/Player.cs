@@ -153,6 +153,8 @@ public class Player : MonoBehaviour
         GameInstance.Instance.HandleInteractorUnHighlighted += HandleInteractorUnHighlighted;
         GameInstance.Instance.HandleInventoryObjectBeingExamined += HandleInventoryObjectBeingExamined;
         GameInstance.Instance.HandleInventoryObjectAdded += HandleInventoryObjectAdded;
+        GameInstance.Instance.HandleTransitionToIAPScene += HandleTransitionToIAPScene;
+        GameInstance.Instance.HandleTransitionFromIAPScene += HandleTransitionFromIAPScene;
 
         // Guarded so a reload or a save that already holds the flashlight never gets a second
         // copy.
@@ -579,7 +581,7 @@ public class Player : MonoBehaviour
     {
         UpdateSelectableHandling(RayGiver.GetRay());
         // Closing only works while the inventory room is in its Rotating state.
-        if (GameInstance.Instance.InventoryRoomReference.InventoryState == InventoryRoom.State.Rotating)
+        if (GameInstance.Instance.InventoryRoomReference.InventoryState == InventoryRoom.State.ItemCarousel)
         {
             if (GvrController.AppButtonDown || Input.GetKeyDown(KeyCode.I))
             {
@@ -640,6 +642,8 @@ public class Player : MonoBehaviour
             // array must hold at least one element.
             tempPos.y = _PlayerHeights[0].position.y;
             transform.position = tempPos;
+            IAPManager.Instance.OnSuccessfulPurchase -= OnSuccessfulPurchase;
+            IAPManager.Instance.OnSuccessfulPurchase += OnSuccessfulPurchase;
         }
     }
 

@@ -128,11 +128,9 @@ public class SaveSlotFolder : MonoBehaviour
 	
 	public void StartNewGame()
 	{
-		// Any old save in this slot is cleared before the slot is made current.
-		if(PersistentData.Instance.FileExists(_SaveSlotIndex))
-		{
-			PersistentData.Instance.ClearFile(_SaveSlotIndex);
-		}
+		// Any old save in this slot, and the data loaded from another slot, is cleared before the
+		// slot is made current.
+		PersistentData.Instance.ClearFile(_SaveSlotIndex);
 		
 		PersistentData.Instance.SetSaveFile(_SaveSlotIndex);
 		// Set after SetSaveFile so the movement choice lands in the new slot rather than the one

@@ -9,7 +9,7 @@ public class SinkPuzzle : MonoBehaviour, ISelectable, IPuzzle
     [SerializeField]
     private Material _IconHighlightedMaterial;
 
-    private PuzzleState _CurrentState = PuzzleState.NotStarted;
+    private PuzzleState _CurrentState = PuzzleState.Unstarted;
     private GameObject _SinkHandle;
 
     [SerializeField]
@@ -55,7 +55,7 @@ public class SinkPuzzle : MonoBehaviour, ISelectable, IPuzzle
         // Selection does nothing unless the player stands at this sink's waypoint.
         if (GameInstance.Instance.CurrentPlayer.CurrentWaypoint == _AssociatedWaypoint)
         {
-            if (_CurrentState == PuzzleState.NotStarted)
+            if (_CurrentState == PuzzleState.Unstarted)
             {
                 // Without the handle in inventory, the two hint subtitles alternate on each
                 // attempt.
@@ -234,7 +234,7 @@ public class SinkPuzzle : MonoBehaviour, ISelectable, IPuzzle
     {
         _CurrentState = inPuzzleState;
 
-        if (_CurrentState != PuzzleState.NotStarted)
+        if (_CurrentState != PuzzleState.Unstarted)
         {
             SpawnHandle();
         }

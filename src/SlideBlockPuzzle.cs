@@ -45,7 +45,7 @@ public class SlideBlockPuzzle : MonoBehaviour, IPuzzle
     [SerializeField]
     private Animation _LockAnimation;
 
-    private PuzzleState _PuzzleState = PuzzleState.NotStarted;
+    private PuzzleState _PuzzleState = PuzzleState.Unstarted;
 
     [SerializeField]
     private AudioSource _WinAudio = null;
@@ -219,7 +219,7 @@ public class SlideBlockPuzzle : MonoBehaviour, IPuzzle
         {
             // The first non-winning move shows the intro subtitle once and marks the puzzle
             // Started; that state is not saved here.
-            if (_PuzzleState == PuzzleState.NotStarted)
+            if (_PuzzleState == PuzzleState.Unstarted)
             {
                 GameInstance.Instance.CurrentPlayer.Subtitles.TryShowSubtitle("FirstJewelBoxPuzzleInteraction", 4.0f, _CustomSubtitlePosition, false);
                 _PuzzleState = PuzzleState.Started;

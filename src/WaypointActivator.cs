@@ -91,7 +91,7 @@ public class WaypointActivator : MonoBehaviour
 	private void ImmediateWaypointUpdate()
 	{
 		// Immediate mode also hides waypoints while BlockRayCast is set.
-		if (GameInstance.Instance.CurrentPlayer.CurrentState == Player.State.BrowsingWorld && !GameInstance.Instance.CurrentPlayer.BlockRayCast)
+		if (GameInstance.Instance.CurrentPlayer.CurrentState == Player.State.Stationary && !GameInstance.Instance.CurrentPlayer.BlockRayCast)
 		{
 			RaycastHit hit;
 			if(_Collider.Raycast(GameInstance.Instance.CurrentPlayer.RayGiver.GetRay(), out hit, 25.0f))
@@ -111,7 +111,7 @@ public class WaypointActivator : MonoBehaviour
 	
 	private void RoomWaypointUpdate()
 	{
-		if (GameInstance.Instance.CurrentPlayer.CurrentState == Player.State.BrowsingWorld)
+		if (GameInstance.Instance.CurrentPlayer.CurrentState == Player.State.Stationary)
 		{
 			RaycastHit hit;
 			if(_Collider.Raycast(GameInstance.Instance.CurrentPlayer.RayGiver.GetRay(), out hit, 25.0f))
