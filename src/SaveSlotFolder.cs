@@ -66,6 +66,7 @@ public class SaveSlotFolder : MonoBehaviour
 			
 			_NewGameButton.SetActive(false);
 			
+			PersistentData.Instance.SetSaveFile(_SaveSlotIndex);
 			_WalkToWaypoints = PersistentData.Instance.WalkBetweenWaypoints;
 			
 			UpdateMovementStyleVisuals();
