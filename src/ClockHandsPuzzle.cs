@@ -61,6 +61,7 @@ public class ClockHandsPuzzle : MonoBehaviour, IPuzzle
     private void HandlePuzzleState()
     {
         PuzzleState pState = PersistentData.Instance.GetPuzzleState(this);
+        _CurrentState = pState;
         if (pState == PuzzleState.Completed)
         {
             foreach (Collider col in _PostWinCollidersToDisable)
