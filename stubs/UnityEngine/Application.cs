@@ -30,11 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static void Quit()
         {
             EngineHost.QuitRequested = true;

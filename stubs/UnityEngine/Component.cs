@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Component and Behaviour (Unity engine), written for this project's scripts.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -17,12 +15,6 @@ namespace UnityEngine
             get { return m_GameObject.m_Transform; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         internal override string GetName()
         {
             return m_GameObject.name;
@@ -36,21 +28,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type inType)
-        {
-            return m_GameObject.GetComponent(inType);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return m_GameObject.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return m_GameObject.GetComponentInParent<T>();
         }
     }
 

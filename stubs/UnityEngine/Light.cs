@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         [SerializeField] private float _Intensity = 1f;
 
-        [SerializeField] private Color _Color = Color.white;
-
         public float intensity
         {
             get
@@ -16,18 +14,6 @@ namespace UnityEngine
             set
             {
                 _Intensity = value;
-            }
-        }
-
-        public Color color
-        {
-            get
-            {
-                return _Color;
-            }
-            set
-            {
-                _Color = value;
             }
         }
     }

@@ -60,21 +60,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// The "_MainTex" offset.
-        /// </summary>
-        public Vector2 mainTextureOffset
-        {
-            get
-            {
-                return GetTextureOffset("_MainTex");
-            }
-            set
-            {
-                SetTextureOffset("_MainTex", value);
-            }
-        }
-
         public void SetColor(string inName, Color inValue)
         {
             _Colors[inName] = inValue;
@@ -106,12 +91,6 @@ namespace UnityEngine
         public void SetVector(string inName, Vector4 inValue)
         {
             _Vectors[inName] = inValue;
-        }
-
-        public Vector4 GetVector(string inName)
-        {
-            Vector4 value;
-            return _Vectors.TryGetValue(inName, out value) ? value : new Vector4();
         }
 
         public void SetTextureOffset(string inName, Vector2 inOffset)

@@ -7,16 +7,8 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float Deg2Rad = (float)(Math.PI / 180.0);
-        public const float Rad2Deg = (float)(180.0 / Math.PI);
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float inValue)
-        {
-            return Math.Abs(inValue);
-        }
-
-        public static int Abs(int inValue)
         {
             return Math.Abs(inValue);
         }
@@ -29,21 +21,6 @@ namespace UnityEngine
         public static float Sin(float inRadians)
         {
             return (float)Math.Sin(inRadians);
-        }
-
-        public static float Acos(float inValue)
-        {
-            return (float)Math.Acos(inValue);
-        }
-
-        public static float Atan2(float inY, float inX)
-        {
-            return (float)Math.Atan2(inY, inX);
-        }
-
-        public static float Sqrt(float inValue)
-        {
-            return (float)Math.Sqrt(inValue);
         }
 
         /// <summary>
@@ -67,19 +44,6 @@ namespace UnityEngine
             return inValue;
         }
 
-        public static int Clamp(int inValue, int inMin, int inMax)
-        {
-            if (inValue < inMin)
-            {
-                return inMin;
-            }
-            if (inValue > inMax)
-            {
-                return inMax;
-            }
-            return inValue;
-        }
-
         public static float Clamp01(float inValue)
         {
             return Clamp(inValue, 0f, 1f);
@@ -90,17 +54,7 @@ namespace UnityEngine
             return inA > inB ? inA : inB;
         }
 
-        public static int Max(int inA, int inB)
-        {
-            return inA > inB ? inA : inB;
-        }
-
         public static float Min(float inA, float inB)
-        {
-            return inA < inB ? inA : inB;
-        }
-
-        public static int Min(int inA, int inB)
         {
             return inA < inB ? inA : inB;
         }
@@ -133,16 +87,6 @@ namespace UnityEngine
         public static int RoundToInt(float inValue)
         {
             return (int)Math.Round(inValue);
-        }
-
-        public static int FloorToInt(float inValue)
-        {
-            return (int)Math.Floor(inValue);
-        }
-
-        public static bool Approximately(float inA, float inB)
-        {
-            return Math.Abs(inB - inA) < Math.Max(1e-6f * Math.Max(Math.Abs(inA), Math.Abs(inB)), Epsilon * 8f);
         }
 
         /// <summary>

@@ -103,11 +103,6 @@ namespace UnityEngine
             return (T)EngineLoop.Clone(inOriginal, inParent, true, true, inPosition, inRotation);
         }
 
-        public static Object Instantiate(Object inOriginal)
-        {
-            return EngineLoop.Clone(inOriginal, null, false, false, default(Vector3), default(Quaternion));
-        }
-
         // Takes effect at the end of the frame.
         public static void Destroy(Object inObject)
         {

@@ -6,19 +6,6 @@ namespace UnityEngine
     {
         private bool _Playing;
 
-        public bool isPlaying
-        {
-            get
-            {
-                return _Playing;
-            }
-        }
-
-        public void Play()
-        {
-            _Playing = true;
-        }
-
         public void Stop()
         {
             _Playing = false;

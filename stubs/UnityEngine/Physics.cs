@@ -15,11 +15,6 @@ namespace UnityEngine
             return Raycast(inRay, out outHit, float.PositiveInfinity, k_DefaultRaycastLayers);
         }
 
-        public static bool Raycast(Ray inRay, out RaycastHit outHit, float inMaxDistance)
-        {
-            return Raycast(inRay, out outHit, inMaxDistance, k_DefaultRaycastLayers);
-        }
-
         // Nearest hit among enabled colliders on active objects whose layer is in the mask.
         public static bool Raycast(Ray inRay, out RaycastHit outHit, float inMaxDistance, int inLayerMask)
         {
@@ -94,7 +89,6 @@ namespace UnityEngine
             }
             outHit.collider = this;
             outHit.distance = near;
-            outHit.point = inRay.origin + inRay.direction * near;
             return true;
         }
     }
@@ -118,13 +112,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-
-        public Transform transform
-        {
-            get { return collider == null ? null : collider.transform; }
-        }
     }
 
     public struct LayerMask
@@ -135,11 +123,6 @@ namespace UnityEngine
         {
             get { return m_Mask; }
             set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask inMask)
-        {
-            return inMask.m_Mask;
         }
 
         public static implicit operator LayerMask(int inMask)

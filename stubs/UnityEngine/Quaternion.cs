@@ -268,20 +268,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Linear interpolation along the shorter arc, normalised afterwards; t is clamped.
-        /// </summary>
-        public static Quaternion Lerp(Quaternion inA, Quaternion inB, float inT)
-        {
-            float t = Mathf.Clamp01(inT);
-            float sign = Dot(inA, inB) < 0f ? -1f : 1f;
-            return Normalised(new Quaternion(
-                inA.x + (sign * inB.x - inA.x) * t,
-                inA.y + (sign * inB.y - inA.y) * t,
-                inA.z + (sign * inB.z - inA.z) * t,
-                inA.w + (sign * inB.w - inA.w) * t));
-        }
-
-        /// <summary>
         /// Angle in degrees between two rotations.
         /// </summary>
         public static float Angle(Quaternion inA, Quaternion inB)

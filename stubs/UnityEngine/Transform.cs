@@ -55,16 +55,6 @@ namespace UnityEngine
             get { return rotation * new Vector3(0f, 0f, 1f); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * new Vector3(1f, 0f, 0f); }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * new Vector3(0f, 1f, 0f); }
-        }
-
         public Vector3 TransformPoint(Vector3 inPoint)
         {
             Vector3 local = m_LocalPosition + m_LocalRotation * Mul(m_LocalScale, inPoint);

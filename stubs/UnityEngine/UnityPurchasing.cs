@@ -47,8 +47,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
 
-        void InitiatePurchase(Product inProduct);
-
         void InitiatePurchase(string inProductId);
     }
 
@@ -68,12 +66,9 @@ namespace UnityEngine.Purchasing
         internal ProductDefinition(string inId, ProductType inType)
         {
             id = inId;
-            type = inType;
         }
 
         public string id { get; private set; }
-
-        public ProductType type { get; private set; }
     }
 
     /// <summary>
@@ -117,14 +112,6 @@ namespace UnityEngine.Purchasing
                 return UnityPurchasing.IsOwned(definition.id);
             }
         }
-
-        public bool availableToPurchase
-        {
-            get
-            {
-                return true;
-            }
-        }
     }
 
     public class ProductCollection
@@ -134,14 +121,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(Product[] inAll)
         {
             _All = inAll;
-        }
-
-        public Product[] all
-        {
-            get
-            {
-                return _All;
-            }
         }
 
         /// <summary>
@@ -293,11 +272,6 @@ namespace UnityEngine.Purchasing
                 {
                     return _Products;
                 }
-            }
-
-            public void InitiatePurchase(Product inProduct)
-            {
-                InitiatePurchase(inProduct == null ? null : inProduct.definition.id);
             }
 
             public void InitiatePurchase(string inProductId)

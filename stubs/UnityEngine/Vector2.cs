@@ -27,37 +27,9 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 normalized
-        {
-            get
-            {
-                float length = magnitude;
-                if (length > 1e-5f)
-                {
-                    return new Vector2(x / length, y / length);
-                }
-                return zero;
-            }
-        }
-
-        public static Vector2 operator +(Vector2 inA, Vector2 inB)
-        {
-            return new Vector2(inA.x + inB.x, inA.y + inB.y);
-        }
-
         public static Vector2 operator -(Vector2 inA, Vector2 inB)
         {
             return new Vector2(inA.x - inB.x, inA.y - inB.y);
-        }
-
-        public static Vector2 operator *(Vector2 inA, float inScale)
-        {
-            return new Vector2(inA.x * inScale, inA.y * inScale);
-        }
-
-        public static Vector2 operator *(float inScale, Vector2 inA)
-        {
-            return new Vector2(inA.x * inScale, inA.y * inScale);
         }
 
         /// <summary>
@@ -73,16 +45,6 @@ namespace UnityEngine
         public static bool operator !=(Vector2 inA, Vector2 inB)
         {
             return !(inA == inB);
-        }
-
-        public static implicit operator Vector2(Vector3 inV)
-        {
-            return new Vector2(inV.x, inV.y);
-        }
-
-        public static implicit operator Vector3(Vector2 inV)
-        {
-            return new Vector3(inV.x, inV.y, 0f);
         }
 
         public bool Equals(Vector2 inOther)

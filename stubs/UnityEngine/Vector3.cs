@@ -18,13 +18,6 @@ namespace UnityEngine
             z = inZ;
         }
 
-        public Vector3(float inX, float inY)
-        {
-            x = inX;
-            y = inY;
-            z = 0f;
-        }
-
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
@@ -32,8 +25,6 @@ namespace UnityEngine
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-
         public float sqrMagnitude
         {
             get
@@ -92,11 +83,6 @@ namespace UnityEngine
             return new Vector3(inA.y * inB.z - inA.z * inB.y, inA.z * inB.x - inA.x * inB.z, inA.x * inB.y - inA.y * inB.x);
         }
 
-        public static Vector3 Scale(Vector3 inA, Vector3 inB)
-        {
-            return new Vector3(inA.x * inB.x, inA.y * inB.y, inA.z * inB.z);
-        }
-
         public static Vector3 operator +(Vector3 inA, Vector3 inB)
         {
             return new Vector3(inA.x + inB.x, inA.y + inB.y, inA.z + inB.z);
@@ -105,11 +91,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 inA, Vector3 inB)
         {
             return new Vector3(inA.x - inB.x, inA.y - inB.y, inA.z - inB.z);
-        }
-
-        public static Vector3 operator -(Vector3 inA)
-        {
-            return new Vector3(-inA.x, -inA.y, -inA.z);
         }
 
         public static Vector3 operator *(Vector3 inA, float inScale)
