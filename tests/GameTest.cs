@@ -18,6 +18,12 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(SaveFolder);
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveFolder);
 		Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", "English");
+		ResetGame();
+	}
+
+	/// <summary>A fresh engine and the game's singletons reset, as on a restart of the game.</summary>
+	internal static void ResetGame()
+	{
 		EngineHost.Reset();
 		foreach (Type type in typeof(GameInstance).Assembly.GetTypes())
 		{

@@ -160,13 +160,7 @@ static class Bench
 	/// <summary>Quits and starts the game again on the same save: the engine and the game's singletons are reset.</summary>
 	public static void Restart()
 	{
-		EngineHost.Reset();
-		foreach (Type type in typeof(GameInstance).Assembly.GetTypes())
-		{
-			FieldInfo instance = type.GetField("_Instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-			if (instance != null && !type.IsGenericTypeDefinition)
-				instance.SetValue(null, null);
-		}
+		GameTest.ResetGame();
 		Begin();
 	}
 
