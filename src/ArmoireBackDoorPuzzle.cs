@@ -40,7 +40,7 @@ public class ArmoireBackDoorPuzzle : MonoBehaviour, IPuzzle
     public void StartPuzzle()
     {
         // The missing piece appears only once the puzzle starts. Start repeats this for any saved
-        // state above NotStarted.
+        // state above Unstarted.
         _MissingPiece.gameObject.SetActive(true);
         _CurrentState = PuzzleState.Started;
         PersistentData.Instance.UpdatePuzzle(this);

@@ -202,7 +202,7 @@ public class BathroomScare : MonoBehaviour
             case ScareState.SeenGirl:
                 // With allowSceneActivation false, Unity holds the load's progress at 0.9, so this
                 // waits for the load to finish as well as for the 1.5 s.
-                if ((_ShowerGhostTimeDelay + 1.5f) < Time.time && _LevelLoadASync.progress >= 0.9f)
+                if ((_ShowerGhostTimeDelay + 1.5f) < Time.time && _LevelLoadASync != null && _LevelLoadASync.progress >= 0.9f)
                 {
                     //Scene activation needs to occur here, we need to wait until this time has elapsed before activating the new scene to avoid popin
 

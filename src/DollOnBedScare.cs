@@ -184,6 +184,8 @@ public class DollOnBedScare : MonoBehaviour
 				scareCompleted = true;
 				turnFlashlightOn = false;
 				_FadeToBlack.color = new Color(0f,0f,0f,0f);
+				// Disabling the component stops Update, which ends the flicker and look checks for good.
+				enabled = false;
 			}
 			if(fadeOutBlack)
 			{
@@ -239,7 +241,5 @@ public class DollOnBedScare : MonoBehaviour
 			yield return new WaitForSeconds(0.05f);
 		}
 		inAudioSource.Stop();
-		// Disabling the component stops Update, which ends the flicker and look checks for good.
-		enabled = false;
 	}
 }

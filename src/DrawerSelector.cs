@@ -31,7 +31,7 @@ public class DrawerSelector : MonoBehaviour , ISelectable
 			}
 			else
 			{
-				// Closing waits for the interior's own animation to reach Complete before the
+				// Closing waits for the interior to be back AtOrigin before the
 				// interior is hidden.
 				if(_ShowDrawerInterior.CurrentState == SelectableObject.State.AtOrigin)
 				{

@@ -231,6 +231,7 @@ public class MosaicPuzzle : MonoBehaviour, IPuzzle
     {
         GameInstance.Instance.HandlePuzzlesCompleted += HandlePuzzlesCompleted;
         _CurrentState = PuzzleState.Started;
+        PersistentData.Instance.UpdatePuzzle(this);
         _SelectableObjectCollider.enabled = true;
 
         foreach (GameObject obj in _PiecesToInsert)

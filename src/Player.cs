@@ -580,7 +580,7 @@ public class Player : MonoBehaviour
     void InventoryUpdate()
     {
         UpdateSelectableHandling(RayGiver.GetRay());
-        // Closing only works while the inventory room is in its Rotating state.
+        // Closing only works while the inventory room is in its ItemCarousel state.
         if (GameInstance.Instance.InventoryRoomReference.InventoryState == InventoryRoom.State.ItemCarousel)
         {
             if (GvrController.AppButtonDown || Input.GetKeyDown(KeyCode.I))

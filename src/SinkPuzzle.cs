@@ -102,6 +102,7 @@ public class SinkPuzzle : MonoBehaviour, ISelectable, IPuzzle
                StartCoroutine(DoSinkVisuals());
               _SinkHandleAudioSource.Play();
                _CurrentState = PuzzleState.Completed;
+               PersistentData.Instance.UpdatePuzzle(this);
            }
         }
     }

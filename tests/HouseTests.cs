@@ -360,11 +360,16 @@ public class HouseTests : GameTest
 		Frames(2);
 		House.Click(rig, GameObject.Find("Documents"));
 		Assert.Equal(InventoryRoom.State.SecondaryCarousel, rig.InventoryRoom.InventoryState);
-		Assert.NotNull(GameObject.Find("DocumentWheel(Clone)"));
+		GameObject wheel = GameObject.Find("DocumentWheel(Clone)");
+		Assert.NotNull(wheel);
 		Press("App");
 		Assert.Equal(InventoryRoom.State.ItemCarousel, rig.InventoryRoom.InventoryState);
+		// Leaving the inventory at once deactivates the room; the copy still goes.
+		Press("App");
 		EngineHost.Run(1.2f);
-		Assert.Null(GameObject.Find("DocumentWheel(Clone)"));
+		Assert.True(wheel == null);
+		Press("App");
+		Frames(2);
 		House.Click(rig, GameObject.Find("Key"));
 		Assert.Equal(InventoryRoom.State.ItemInspection, rig.InventoryRoom.InventoryState);
 		EngineHost.Run(1f);

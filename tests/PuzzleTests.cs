@@ -524,13 +524,18 @@ public class PuzzleTests : GameTest
 	}
 
 	[Fact]
-	public void PuzzleMosaic_OnlyTilesOfOneKindSwapAndTheRightOrderSolvesIt()
+	public void PuzzleMosaic_StartedBeforeARestartOnlyTilesOfOneKindSwapAndTheRightOrderSolvesIt()
 	{
 		PersistentData.Instance.RugMoved = true;
 		var mosaic = BuildMosaic();
-		MosaicPuzzlePiece[] tiles = mosaic.Tiles;
 		Frames(2);
 		Tap(mosaic.Slot);
+		Assert.False(mosaic.Slot.GetComponent<Collider>().enabled);
+		Restart();
+		mosaic = BuildMosaic();
+		MosaicPuzzlePiece[] tiles = mosaic.Tiles;
+		Frames(2);
+		Assert.True(mosaic.Inserted.TrueForAll(p => p.activeSelf));
 		Tap(mosaic.Box.gameObject);
 		Vector3 place0 = tiles[0].transform.localPosition;
 		Vector3 place2 = tiles[2].transform.localPosition;
@@ -595,24 +600,34 @@ public class PuzzleTests : GameTest
 	}
 
 	[Fact]
-	public void Job25_TheSinkHandleFromTheInventoryFitsTheSinkAndTurnsTheWaterOn()
+	public void Job25_TheSinkHandleFromTheInventoryFitsTheSinkAndTurnsTheWaterOnAlsoAfterARestart()
 	{
-		GameObject handle = Obj("SinkHandle", Home.Prefabs);
-		Anim(handle, "SinkHandleTurn", 1f);
-		EngineHost.RegisterAsset("SinkHandle", handle);
-		GameObject faucetObject = Obj("Faucet", null, V(0, 2.5f, 4));
-		foreach (string part in new[] { "Water", "Splash", "Fog" })
-			Obj(part, faucetObject.transform);
-		FaucetStates faucet = Add<FaucetStates>(faucetObject);
-		GameObject sink = Obj("Sink", null, V(0, 2, 3), 1f, true);
-		Transform handlePlace = Obj("HandlePlace", sink.transform).transform;
-		AudioSource water = Audio(sink, 5f);
-		TextMeshPro caption = Caption(sink.transform);
-		SinkPuzzle puzzle = Add<SinkPuzzle>(sink, "_SinkHandlePrefabName", "SinkHandleInventoryItem", "_SinkHandleToSpawnPrefabName", "SinkHandle",
-			"_UniqueName", "Sink", "_SinkHandlePosition", handlePlace, "_AssociatedWaypoint", Home["A"], "_TempFaucet", faucet,
-			"_MirrorFogRenderer", Obj("Mirror", null).AddComponent<MeshRenderer>(), "_SinkHandleAudioSource", Audio(sink),
-			"_WaterRunningAudioSource", water, "_CustomSubtitleObject", caption);
-		Frames(2);
+		GameObject sink = null;
+		Transform handlePlace = null;
+		FaucetStates faucet = null;
+		AudioSource water = null;
+		TextMeshPro caption = null;
+		SinkPuzzle puzzle = null;
+		void BuildSink()
+		{
+			GameObject handle = Obj("SinkHandle", Home.Prefabs);
+			Anim(handle, "SinkHandleTurn", 1f);
+			EngineHost.RegisterAsset("SinkHandle", handle);
+			GameObject faucetObject = Obj("Faucet", null, V(0, 2.5f, 4));
+			foreach (string part in new[] { "Water", "Splash", "Fog" })
+				Obj(part, faucetObject.transform);
+			faucet = Add<FaucetStates>(faucetObject);
+			sink = Obj("Sink", null, V(0, 2, 3), 1f, true);
+			handlePlace = Obj("HandlePlace", sink.transform).transform;
+			water = Audio(sink, 5f);
+			caption = Caption(sink.transform);
+			puzzle = Add<SinkPuzzle>(sink, "_SinkHandlePrefabName", "SinkHandleInventoryItem", "_SinkHandleToSpawnPrefabName", "SinkHandle",
+				"_UniqueName", "Sink", "_SinkHandlePosition", handlePlace, "_AssociatedWaypoint", Home["A"], "_TempFaucet", faucet,
+				"_MirrorFogRenderer", Obj("Mirror", null).AddComponent<MeshRenderer>(), "_SinkHandleAudioSource", Audio(sink),
+				"_WaterRunningAudioSource", water, "_CustomSubtitleObject", caption);
+			Frames(2);
+		}
+		BuildSink();
 
 		Tap(sink);
 		Assert.Equal(LocalizationManager.Instance.Get("SinkHandleInserted0"), caption.text);
@@ -626,6 +641,13 @@ public class PuzzleTests : GameTest
 		Assert.Equal(FaucetStates.State.Off, faucet.StateOfFaucet);
 
 		Tap(sink);
+		EngineHost.Run(1.2f);
+		Assert.Equal(PuzzleState.Completed, puzzle.GetCurrentState());
+		Assert.Equal(FaucetStates.State.On, faucet.StateOfFaucet);
+		Assert.True(water.isPlaying);
+
+		Restart();
+		BuildSink();
 		EngineHost.Run(1.2f);
 		Assert.Equal(PuzzleState.Completed, puzzle.GetCurrentState());
 		Assert.Equal(FaucetStates.State.On, faucet.StateOfFaucet);

@@ -79,10 +79,9 @@ public class ScareTests : GameTest
 		Go(entrance);
 		Assert.True(slam.isPlaying && slamCaption.activeSelf);
 		Assert.DoesNotContain(hallway, entrance.ConnectedWaypoints);
-		EngineHost.Run(2.5f);
+		// Straight on to the shower: the girl is seen before the shower has faded out and the load begun.
 		Go(inside);
 		Assert.True(wall.activeSelf);
-		EngineHost.Run(2f);
 		Go(shower);
 		Aim(ghost);
 		EngineHost.Run(1f);
@@ -91,6 +90,9 @@ public class ScareTests : GameTest
 		Assert.True(SaveFile().GetScareSeen("BathroomScare"));
 		Assert.Equal(LinearStoryProgress.PostBathroomScare, SaveFile().StoryProgress);
 
+		// A slow frame just as the girl has been seen for 1.5 s, with the shower not yet faded out.
+		EngineHost.Run(1.2f);
+		EngineHost.Step(0.2f);
 		EngineHost.Run(4f);
 		Assert.Equal("InterrogationRoom", EngineHost.ActiveScene);
 		Assert.True(SaveFile().ComingFromGame);
@@ -168,7 +170,12 @@ public class ScareTests : GameTest
 		EngineHost.Run(8.5f);
 		Assert.False(scene.Doll.activeSelf || Home.Flashlight.On);
 
-		EngineHost.Run(2.5f);
+		// The doll comes on the bed only once the player looks away from it, two seconds after the stinger.
+		Aim(scene.Bed);
+		EngineHost.Run(2.6f);
+		Assert.False(scene.Doll.activeSelf || Home.Flashlight.On);
+		Aim(scene.Door);
+		EngineHost.Run(0.5f);
 		Assert.True(scene.Doll.activeSelf && scene.Ring.activeSelf);
 		Assert.True(Home.Flashlight.On);
 		Assert.False(Home.Player.BlockRayCast);

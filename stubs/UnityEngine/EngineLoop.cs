@@ -352,7 +352,7 @@ namespace UnityEngine
             }
         }
 
-        // A due call runs even if the behaviour is disabled, but not if its object is inactive.
+        // A due call runs even if the behaviour is disabled or its object inactive; only CancelInvoke and Destroy stop it.
         static void RunInvokes()
         {
             foreach (InvokeCall call in s_Invokes.ToArray())
@@ -363,7 +363,7 @@ namespace UnityEngine
                 }
                 call.m_Cancelled = true;
                 MonoBehaviour owner = call.m_Owner;
-                if (owner.m_Destroyed || !owner.m_GameObject.activeInHierarchy)
+                if (owner.m_Destroyed)
                 {
                     continue;
                 }
