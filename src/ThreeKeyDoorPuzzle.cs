@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Final door puzzle: three FinalDoorLock rings, each solved when left at its winning rotation.
+/// Final door puzzle: three FinalDoorLock rings, each solved when left at its winning rotation
+/// while the player holds its key.
 /// Extends from IPuzzle
 /// </summary>
 public class ThreeKeyDoorPuzzle : MonoBehaviour, IPuzzle
@@ -23,6 +24,12 @@ public class ThreeKeyDoorPuzzle : MonoBehaviour, IPuzzle
     /// </summary>
     [SerializeField]
     private List<float> _WinningRotations = new List<float>();
+
+    /// <summary>
+    /// Inventory item name of each lock's key, by index.
+    /// </summary>
+    [SerializeField]
+    private List<string> _KeyInventoryItemNames = new List<string>();
 
     [SerializeField]
     private ClockStateMachine _Clock;
@@ -60,8 +67,9 @@ public class ThreeKeyDoorPuzzle : MonoBehaviour, IPuzzle
     }
 
     /// <summary>
-    /// Solves each lock left at its winning rotation (an exact comparison, as for the clock hands),
-    /// saves it as a used key and moves the clock on; all locks solved completes the puzzle.
+    /// Solves each lock left at its winning rotation (an exact comparison, as for the clock hands)
+    /// while its key is held, uses the key up, saves it as used and moves the clock on; all locks
+    /// solved completes the puzzle.
     /// </summary>
     public void HandleMoveMade()
     {
@@ -76,9 +84,10 @@ public class ThreeKeyDoorPuzzle : MonoBehaviour, IPuzzle
         bool lockSolved = false;
         for (int i = 0; i < _Locks.Count; i++)
         {
-            if (!_Locks[i].Solved && _Locks[i].LocalRot == _WinningRotations[i])
+            if (!_Locks[i].Solved && _Locks[i].LocalRot == _WinningRotations[i] && Inventory.Instance.HasPrefab(_KeyInventoryItemNames[i]))
             {
                 _Locks[i].Solved = true;
+                Inventory.Instance.HandleObjectUsed(_KeyInventoryItemNames[i], false);
                 PersistentData.Instance.SetFinalKeyUsed(i);
                 lockSolved = true;
             }

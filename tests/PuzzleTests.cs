@@ -269,7 +269,7 @@ static class Bench
 		return Add<ArmoireBackDoorPuzzleRotator>(wheel, "_PuzzleParent", inDoor.Puzzle, "_Pieces", pieces, "_WinningColor", inWinning);
 	}
 
-	/// <summary>The final door (locks win at 45, 315, 90; 45 degree steps), then waypoints "Foyer" (after C, off) and the fake one.</summary>
+	/// <summary>The final door (locks win at 45, 315, 90; 45 degree steps; keys FinalKey1-3InventoryItem), then waypoints "Foyer" (after C, off) and the fake one.</summary>
 	public sealed class FinalDoor
 	{
 		public SelectableObject Box;
@@ -300,7 +300,7 @@ static class Bench
 				"_InnerRingRenderer", ring, "_OuterRing", Obj("Ring", lockObject.transform));
 		}
 		SetAll(door.Puzzle, "_UniqueName", "FinalDoor", "_Locks", new List<FinalDoorLock>(door.Locks), "_WinningRotations", new List<float> { 45f, 315f, 90f },
-			"_Clock", machine, "_SelectableObjectParent", door.Box);
+			"_KeyInventoryItemNames", new List<string> { "FinalKey1InventoryItem", "FinalKey2InventoryItem", "FinalKey3InventoryItem" }, "_Clock", machine, "_SelectableObjectParent", door.Box);
 		door.Foyer = AddWaypoint(Home, "Foyer", V(0, 0, 12), Waypoint.Room.Hallway);
 		door.Foyer.IsEnabled = false;
 		Link(Home["C"], door.Foyer);
@@ -725,22 +725,31 @@ public class PuzzleTests : GameTest
 	}
 
 	[Fact]
-	public void Job31_LeavingTheThreeLocksAtTheirRotationsOpensTheFoyer()
+	public void Job31_LeavingTheThreeLocksAtTheirRotationsWithTheirKeysOpensTheFoyer()
 	{
 		FinalDoor door = BuildFinalDoor();
 		Frames(2);
 		Tap(door.Box.gameObject);
 
+		// No key held: locks at their rotations (the second is off, at 270) stay unsolved.
 		Turn(door.Locks[0], SwipeType.HorizontalNegative, 1);
 		Turn(door.Locks[1], SwipeType.HorizontalPositive, 2);
-		Assert.Equal(new[] { true, false, false }, SaveFile().GetFinalKeysUsed());
-		Assert.Equal(1, door.Clock.GetInteger("PuzzleStateInt"));
+		Turn(door.Locks[2], SwipeType.HorizontalNegative, 2);
+		Assert.Equal(new[] { false, false, false }, SaveFile().GetFinalKeysUsed());
 		Assert.Equal(PuzzleState.Started, Saved(door.Puzzle));
 
-		Turn(door.Locks[1], SwipeType.HorizontalNegative, 1);
+		// With the keys held, the next move solves each lock at its rotation and uses up its own key.
+		foreach (string key in new[] { "FinalKey1InventoryItem", "FinalKey2InventoryItem", "FinalKey3InventoryItem" })
+			Inventory.Instance.AddToInventory(key);
+		Turn(door.Locks[0], SwipeType.HorizontalNegative, 0);
+		Assert.Equal(new[] { true, false, true }, SaveFile().GetFinalKeysUsed());
+		Assert.Equal(new List<string> { "FlashlightInventoryItem", "FinalKey2InventoryItem" }, Inventory.Instance.GetPrefabNames());
+		Assert.Equal(2, door.Clock.GetInteger("PuzzleStateInt"));
 		Assert.False(door.Foyer.IsEnabled);
-		Turn(door.Locks[2], SwipeType.HorizontalNegative, 2);
+
+		Turn(door.Locks[1], SwipeType.HorizontalNegative, 1);
 		Frames(5);
+		Assert.Equal(new List<string> { "FlashlightInventoryItem" }, Inventory.Instance.GetPrefabNames());
 		Assert.Equal(new[] { true, true, true }, SaveFile().GetFinalKeysUsed());
 		Assert.Equal(3, door.Clock.GetInteger("PuzzleStateInt"));
 		Assert.Equal(PuzzleState.Completed, Saved(door.Puzzle));
