@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-	public const string First = "Loader";
+	public const string First = "LogoIntro";
 	const string ProductId = "unlockfullgame";
 
 	static readonly Dictionary<string, GameObject> _Named = new Dictionary<string, GameObject>();
@@ -20,7 +20,7 @@ public static class Scenes
 	public static void Register()
 	{
 		BuildPrefabs();
-		EngineHost.RegisterScene(First, () => Add<Loader>(Make("Loader")));
+		EngineHost.RegisterScene(First, BuildLogoIntro);
 		EngineHost.RegisterScene("InterrogationRoom", BuildInterrogationRoom);
 		EngineHost.RegisterScene("House", BuildHouse);
 		EngineHost.RegisterScene("Credits", BuildCredits);
@@ -147,7 +147,7 @@ public static class Scenes
 
 		GameObject inventory = Make("InventoryInterface", root);
 		_InventoryPrefab = Add<InventoryInterface>(inventory, "_InventoryObjectsParent", Make("InventoryObjects", inventory.transform),
-			"_InventoryWheelRadius", 1f);
+			"_InventoryWheelRadius", 3f);
 
 		GameObject selected = Make("InventoryMenuItemSelectedInterface", root);
 		_SelectedMenuItemPrefab = Add<InventoryMenuItemSelectedInterface>(selected,
@@ -179,6 +179,25 @@ public static class Scenes
 		EngineHost.RegisterAsset(inName, item);
 	}
 
+	/// <summary>
+	/// The logo intro: the black overlay fades out, the doll giggles, and the overlay fades back to
+	/// black before "InterrogationRoom" shows.
+	/// </summary>
+	static void BuildLogoIntro()
+	{
+		GameObject fadeToBlack = Make("FadeToBlack");
+		GUITexture overlay = fadeToBlack.AddComponent<GUITexture>();
+		overlay.color = new Color(0f, 0f, 0f, 1f);
+		ScreenFadeManager fade = Add<ScreenFadeManager>(fadeToBlack, "_FadeTexture", overlay);
+		fade.enabled = false;
+		AudioSource giggle = Audio(Make("Giggle"));
+		giggle.clip = EngineHost.MakeAudioClip("Giggle", 1f);
+		AudioSource music = Audio(Make("LogoMusic"));
+		music.clip = EngineHost.MakeAudioClip("LogoMusic", 12f);
+		music.Play();
+		Add<LogoIntroManager>(Make("LogoIntro"), "fade", fade, "giggle", giggle, "music", music);
+	}
+
 	static void BuildInterrogationRoom()
 	{
 		GameObject rig = Make("CameraParent");
@@ -199,9 +218,10 @@ public static class Scenes
 		GameObject hands = Make("Hands", null, 0f, 1f, 0.4f);
 		hands.AddComponent<Animator>();
 		GameObject roomObject = Make("InterrogationRoom");
+		GameObject tutorial = Hidden("TutorialHint", roomObject.transform);
 		InterrogationRoom room = Add<InterrogationRoom>(roomObject, "_AudioSource", Audio(Make("VoiceOver", roomObject.transform)),
 			"_ThemeSource", Audio(Make("Theme", roomObject.transform)), "_RecorderSource", Audio(Make("Recorder", roomObject.transform)),
-			"_TutorialObject", Hidden("TutorialHint", roomObject.transform),
+			"_TutorialObject", tutorial,
 			"_TransitionToHouseClips", Clips("TransitionToHouse", 4f, 5f),
 			"_FirstInterrogationSequence", Clips("FirstInterrogation", 6f, 5f, 8f, 6f, 4f),
 			"_SecondInterrogationSequence", Clips("SecondInterrogation", 7f, 6f),
@@ -215,7 +235,7 @@ public static class Scenes
 			SaveSlot(i, menu, inspection, television);
 		}
 
-		GameObject caseFile = Make("CaseFile", null, 0.8f, 0.8f, 0.5f, 0.3f, true);
+		GameObject caseFile = Make("CaseFile", tutorial.transform, 0.8f, 0.8f, 0.5f, 0.3f, true);
 		InterrogationRoom_SelectableObject fileSelectable = Add<InterrogationRoom_SelectableObject>(caseFile,
 			"_InspectionTransform", inspection, "_CollidersToDisableWhenSelected", new List<Collider> { caseFile.GetComponent<Collider>() });
 		Add<InterrogationRoom_File>(caseFile, "_SelectableObject", fileSelectable, "_FileAnimation", Animations(caseFile, "FolderOpen", "FolderClose"));
@@ -227,7 +247,7 @@ public static class Scenes
 		staticScreen.AddComponent<MeshRenderer>();
 		Add<InterrogationRoomUnlockFullGameButton>(unlockButton, "_Player", player,
 			"_HighlightGameObject", Make("TVHighlight", unlockTV.transform), "_MagnifyingGlass", Hidden("MagnifyingGlass", unlockTV.transform),
-			"_AnimatedSpriteSheet", Add<AnimateSpriteSheet>(staticScreen), "_TVAudioSource", Audio(staticScreen));
+			"_AnimatedSpriteSheet", Add<AnimateSpriteSheet>(staticScreen, "_Columns", 2, "_Rows", 2), "_TVAudioSource", Audio(staticScreen));
 		EngineHost.Set(player, "_UnlockGameTV", unlockTV);
 	}
 
@@ -343,7 +363,7 @@ public static class Scenes
 		Add<SelectableObject>(jewelBox, "_UniqueName", "JewelBox", "_AssociatedWaypoint", waypoints[2],
 			"_OriginalLocation", Make("JewelBoxSpot", null, 4.5f, 1f, 5.5f).transform,
 			"_OnHighlightedInWorldObject", Hidden("JewelBoxHighlight", jewelBox.transform),
-			"_OnInUseCollidersToDisable", new List<Collider> { jewelBox.GetComponent<Collider>() });
+			"_OnInUseCollidersToDisable", new List<Collider> { jewelBox.GetComponent<Collider>() }, "_UseOriginalScaleOnInspection", true);
 	}
 
 	static void BuildCredits()
