@@ -75,11 +75,13 @@ public class BathroomScare : MonoBehaviour
     private bool showerFadeOut;
     private bool showerDripOn;
     /// <summary>
-    /// timer and time are shared by every fade in Update. A fade that ends resets timer and sets
-    /// time for the next one.
+    /// timer and time are shared by the ghost fade-in, the look check and the awning fade-out. A fade
+    /// that ends resets timer and sets time for the next one.
     /// </summary>
     private float timer;
     float time = 1.5f;
+    // The shower fade-out runs alongside those, so it has its own timer.
+    private float showerTimer;
 
     private bool _IsWaitingForLoad;
     private AsyncOperation _LevelLoadASync;
@@ -119,7 +121,7 @@ public class BathroomScare : MonoBehaviour
                     _MoaningAudio.Play();
                     fadeInGhost = true;
                     showerFadeOut = true;
-                    // The ghost fade-in and the shower fade-out that start here both use this 2 s.
+                    // The ghost fade-in uses this 2 s; the shower fade-out also takes 2 s.
                     time = 2f;
                     _State = ScareState.Entered;
                 }
@@ -240,12 +242,12 @@ public class BathroomScare : MonoBehaviour
 
         if (showerFadeOut)
         {
-            timer += Time.deltaTime;
+            showerTimer += Time.deltaTime;
 
-            // The volume drops linearly; with time 2 it is at half after 1 s.
-            _ShowerAudio.volume = 1 - timer / time;
+            // The volume drops linearly over 2 s; it is at half after 1 s.
+            _ShowerAudio.volume = 1 - showerTimer / 2f;
 
-            if (timer > time)
+            if (showerTimer > 2f)
             {
                 // The next scene starts loading in the background once the shower has faded out,
                 // well before it is activated.
@@ -258,8 +260,7 @@ public class BathroomScare : MonoBehaviour
                 _SteamParticles.Stop();
                 showerDripOn = true;
                 showerFadeOut = false;
-                time = 1.5f;
-                timer = 0;
+                showerTimer = 0;
             }
         }
 

@@ -45,11 +45,12 @@ public class DeadBodyGhostScare : MonoBehaviour
 	private void Start() 
 	{
 		// A replay skips the first stage. The key is shown and the puzzle is forced complete, so
-		// the puzzle event is never subscribed.
+		// the puzzle event is never subscribed; pickups are listened for at once, for the final key.
 		if(PersistentData.Instance.GetScareSeen(_UniqueName))
 		{
 			_FinalDoorKey.SetActive(true);
 			_DoorPuzzle.PerformCompleteActions();
+			GameInstance.Instance.HandleInventoryObjectAdded += ContinueArmoireScare;
 		}
 		else
 		{
@@ -120,10 +121,12 @@ public class DeadBodyGhostScare : MonoBehaviour
 
 	private void Update()
 	{
+#if UNITY_EDITOR
 		if(Input.GetKeyDown(KeyCode.A))
 		{
 			OnWinningTransitionComplete();
 		}
+#endif
 		// This is a chain of timed phases that share timer and time. Each phase resets timer and
 		// sets the next duration: look for 0.8s, laugh for 0.4s, fade out over 0.7s, then the
 		// standing ghost fades in over the same 0.7s.

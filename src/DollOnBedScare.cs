@@ -43,6 +43,7 @@ public class DollOnBedScare : MonoBehaviour
 	private bool fadeOutBlack;
 	private float timer;
 	private bool flickerOn;
+	private bool flickerQueued;
 
 	private void Start()
 	{
@@ -81,8 +82,8 @@ public class DollOnBedScare : MonoBehaviour
 	{
 		_AudioSource.clip = _LightbulbClip;
 		_AudioSource.Play();
-		// Update schedules a new Flicker on every frame while this is set, so the lamp toggles at
-		// random and often. StopFlicker's CancelInvoke clears any calls still pending.
+		// While this is set, Update schedules one Flicker at a time, so the lamp toggles at random
+		// intervals. StopFlicker's CancelInvoke clears a call still pending.
 		flickerOn = true;
 		_DoorSubtitle.enabled = false;
 		yield return new WaitForSeconds(1.2f);
@@ -159,12 +160,14 @@ public class DollOnBedScare : MonoBehaviour
 	private void Update()
 	{
 
+#if UNITY_EDITOR
 		if(Input.GetKeyDown(KeyCode.S))
 		{
 			StartCoroutine(ScareIntro());
 			GameInstance.Instance.HandleLeavingObjectExamined -= HandleLeavingObjectExamined;
 			PersistentData.Instance.AddScaresSeen(_UniqueName);
 		}
+#endif
 		if(!scareCompleted)
 		{
 			if(scareTriggered && _DoorLook.IsTargetVisible())
@@ -198,8 +201,9 @@ public class DollOnBedScare : MonoBehaviour
 					fadeOutBlack = false;
 				}
 			}
-			if(flickerOn)
+			if(flickerOn && !flickerQueued)
 			{
+				flickerQueued = true;
 				Invoke("Flicker",UnityEngine.Random.Range(0.1f,0.7f));
 			}
 		}
@@ -207,6 +211,7 @@ public class DollOnBedScare : MonoBehaviour
 
 	private void Flicker()
 	{
+		flickerQueued = false;
 		if(_LampGlowObject.activeSelf)
 		{
 			_LampGlowObject.SetActive(false);
@@ -226,6 +231,7 @@ public class DollOnBedScare : MonoBehaviour
 	public void StopFlicker()
 	{
 		CancelInvoke();
+		flickerQueued = false;
 		_LampGlowObject.SetActive(false);
 		_LampGlowMat.GetComponent<Renderer>().material.SetFloat("_Illum",0.5f);
 		_LampLight.enabled = false;  

@@ -50,6 +50,7 @@ public class Flashlight : MonoBehaviour {
         }
 
         CancelInvoke();
+        flickerQueued = false;
         flickerOn = false;
         _Light.enabled = true;
         _LightShaft.SetActive(true);
@@ -77,22 +78,25 @@ public class Flashlight : MonoBehaviour {
     public float maxFlickerSpeed = 1f;
     private bool _On = true;
     public bool flickerOn;
+    private bool flickerQueued;
     public float blackIncrement = .1f;
     
 
     // Update is called once per frame
     void Update()
     {
-        if (flickerOn == true)
+        if (flickerOn == true && !flickerQueued)
         {
-            // A new Flicker call is queued every frame while flickering. CancelInvoke in
-            // StopFlicker and ACTUALLYON clears all of them.
+            // One Flicker call at a time is queued while flickering, each after the last has run.
+            // CancelInvoke in StopFlicker and ACTUALLYON clears it.
+            flickerQueued = true;
             Invoke("Flicker", Random.Range(minFlickerSpeed, maxFlickerSpeed));
         }
     }
 
     private void Flicker()
     {
+        flickerQueued = false;
         Color thisColor = fadetoBlack.color;
         // The exact comparison holds because this class only ever sets the intensity to
         // minIntensity or maxIntensity.
@@ -122,6 +126,7 @@ public class Flashlight : MonoBehaviour {
     public void StopFlicker()
     {
         CancelInvoke();
+        flickerQueued = false;
         _LightShaft.SetActive(true);
         _Light.intensity = maxIntensity;
         flickerOn = false;

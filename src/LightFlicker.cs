@@ -10,13 +10,21 @@ public class LightFlicker : MonoBehaviour
 	public float minFlickerSpeed = 0.6f;
 	public float maxFlickerSpeed = 1f;
 
+	private bool flickerQueued;
+
 	void Update()
 	{
-		Invoke("Flicker", Random.Range(minFlickerSpeed, maxFlickerSpeed));
+		// One Flicker call at a time is queued, each after the last has run.
+		if (!flickerQueued)
+		{
+			flickerQueued = true;
+			Invoke("Flicker", Random.Range(minFlickerSpeed, maxFlickerSpeed));
+		}
 	}
 
 	void Flicker()
 	{
+		flickerQueued = false;
 		// Exact comparison: any intensity other than max, including the starting one, goes to max
 		// first.
 		if (flashlight.intensity == maxIntensity)
@@ -34,6 +42,7 @@ public class LightFlicker : MonoBehaviour
 	{
 		// Cancels pending flickers and stops Update from scheduling more.
 		CancelInvoke();
+		flickerQueued = false;
 		this.enabled = false;
 	}
 }

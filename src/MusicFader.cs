@@ -142,11 +142,16 @@ public class MusicFader : MonoBehaviour
 
 	IEnumerator FadeDown(AudioSource inAudioSource)
 	{
-		// 20 steps of 0.05 with a 0.1 s wait after each make the fade about 2 seconds long.
+		// 20 steps of 0.05 with a 0.1 s wait after each make the fade about 2 seconds long. A source
+		// that is given a new clip meanwhile is left to that clip's fade-up.
 		for (float volume = 1.0f; volume >= 0.0f; volume -= 0.05f)
 		{
 			inAudioSource.volume = volume;
 			yield return new WaitForSeconds(0.1f);
+			if (_CurrentPlayingIndex > -1 && _AudioSources[_CurrentPlayingIndex] == inAudioSource)
+			{
+				yield break;
+			}
 		}
 
 		inAudioSource.Stop();

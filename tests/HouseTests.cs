@@ -448,6 +448,12 @@ public class HouseTests : GameTest
 		EngineHost.Run(2.5f);
 		Assert.Contains(sources, s => s.clip == hallway && s.isPlaying && s.volume > 0.9f);
 		Assert.DoesNotContain(sources, s => s.clip == bedroom && s.isPlaying);
+		// Back in the hallway within a second: its music comes back on the source still fading down.
+		House.Click(rig, rig["A"].gameObject);
+		EngineHost.Run(0.5f);
+		House.Click(rig, rig["B"].gameObject);
+		EngineHost.Run(2.5f);
+		Assert.Contains(sources, s => s.clip == hallway && s.isPlaying && s.volume > 0.9f);
 	}
 
 	[Fact]
@@ -475,15 +481,20 @@ public class HouseTests : GameTest
 		rig.Flashlight.StartFlicker();
 		HashSet<float> intensities = new HashSet<float>();
 		bool ghostHidden = false;
+		int toggles = 0;
 		for (int i = 0; i < 240; ++i)
 		{
+			float before = rig.FlashlightLight.intensity;
 			Frames(1);
+			toggles += before != rig.FlashlightLight.intensity ? 1 : 0;
 			intensities.Add(rig.FlashlightLight.intensity);
 			ghostHidden |= !ghostRenderer.enabled;
 		}
 		Assert.Contains(0.6f, intensities);
 		Assert.Contains(1f, intensities);
 		Assert.True(ghostHidden);
+		// A toggle every 0.6 to 1 s, not every frame.
+		Assert.InRange(toggles, 3, 7);
 		rig.Flashlight.StopFlicker();
 		EngineHost.Run(2f);
 		Assert.Equal(1f, rig.FlashlightLight.intensity);
@@ -606,9 +617,12 @@ public class HouseTests : GameTest
 		HashSet<float> alphas = new HashSet<float>();
 		HashSet<float> scales = new HashSet<float>();
 		HashSet<float> intensities = new HashSet<float>();
+		int toggles = 0;
 		for (int i = 0; i < 90; ++i)
 		{
+			float before = lamp.intensity;
 			Frames(1);
+			toggles += before != lamp.intensity ? 1 : 0;
 			alphas.Add(pulse.material.color.a);
 			scales.Add(pulse.transform.localScale.x);
 			intensities.Add(lamp.intensity);
@@ -617,6 +631,7 @@ public class HouseTests : GameTest
 		Assert.NotEqual(Vector2.one, pulse.material.mainTextureScale);
 		Assert.Contains(0.6f, intensities);
 		Assert.Contains(1f, intensities);
+		Assert.InRange(toggles, 1, 2);
 		Near((rig.Player.transform.position - looker.transform.position).normalized, looker.transform.forward);
 		Assert.Equal(Time.time, scroll.material.GetTextureOffset("_MainTex").x, 3);
 		Assert.InRange(swing.position.z, 4f, 6f);

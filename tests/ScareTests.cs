@@ -33,7 +33,7 @@ public class ScareTests : GameTest
 		Link(inside, hallway);
 		Add<ScreenFadeManager>(Obj("Fade", null), "_FadeTexture", Obj("FadeTexture", null).AddComponent<GUITexture>());
 		GameObject ghost = Obj("ShowerGhost", null, V(0, 2, 14), 1f, true);
-		ghost.AddComponent<SpriteRenderer>();
+		SpriteRenderer ghostSprite = ghost.AddComponent<SpriteRenderer>();
 		Animator ghostAnimator = ghost.AddComponent<Animator>();
 		ghost.AddComponent<LookCheckScare>().flashlight = Home.Flashlight.gameObject;
 		GameObject wall = Obj("WallEffect", null);
@@ -79,9 +79,12 @@ public class ScareTests : GameTest
 		Go(entrance);
 		Assert.True(slam.isPlaying && slamCaption.activeSelf);
 		Assert.DoesNotContain(hallway, entrance.ConnectedWaypoints);
-		// Straight on to the shower: the girl is seen before the shower has faded out and the load begun.
+		// On while the shower fades out: the girl still takes 2 s to fade in, then a look of 0.7 s finds her.
 		Go(inside);
 		Assert.True(wall.activeSelf);
+		EngineHost.Run(1f);
+		Assert.InRange(ghostSprite.color.a, 0.4f, 0.6f);
+		EngineHost.Run(1.2f);
 		Go(shower);
 		Aim(ghost);
 		EngineHost.Run(1f);
@@ -90,7 +93,7 @@ public class ScareTests : GameTest
 		Assert.True(SaveFile().GetScareSeen("BathroomScare"));
 		Assert.Equal(LinearStoryProgress.PostBathroomScare, SaveFile().StoryProgress);
 
-		// A slow frame just as the girl has been seen for 1.5 s, with the shower not yet faded out.
+		// A slow frame just as the girl has been seen for 1.5 s.
 		EngineHost.Run(1.2f);
 		EngineHost.Step(0.2f);
 		EngineHost.Run(4f);
@@ -134,7 +137,7 @@ public class ScareTests : GameTest
 	/// The doll scare (door to the right, the doll's spot on the bed to the left) after the jewel box: solves its clock
 	/// and puts down the gem drawer this opens; the clock chimes and the scare waits for a look at the door.
 	/// </summary>
-	static (GameObject Door, GameObject Bed, GameObject Doll, GameObject Ring) StartDollScare()
+	static (GameObject Door, GameObject Bed, GameObject Doll, GameObject Ring, Light Lamp) StartDollScare()
 	{
 		Clock jewelBox = BuildClock();
 		GameObject door = Obj("BedroomDoor", null, V(3, 2, 0), 1f, true);
@@ -146,20 +149,24 @@ public class ScareTests : GameTest
 		GameObject ring = Obj("ArmoireRing", null);
 		GameObject lamp = Obj("Lamp", null);
 		lamp.AddComponent<MeshRenderer>();
+		Light lampLight = lamp.AddComponent<Light>();
 		Add<DollOnBedScare>(lamp, "_AudioSource", lamp.AddComponent<AudioSource>(), "_Stinger", Audio(lamp), "_GrandFatherChimeClip", Clip(1.5f),
 			"_DoorKnockClip", Clip(), "_DoorOpenClip", Clip(), "_DollGiggle", Audio(lamp), "_DollFootstepsClip", Clip(), "_SisterOnBed", doll, "_DollLookCheck", dollLook,
 			"_DoorSubtitle", door.AddComponent<SelectableStationaryObject>(), "_ArmoirePuzzlePiece", ring, "_Flashlight", Home.Flashlight, "_FadeToBlack", Home.FadeToBlack,
-			"_LampLight", lamp.AddComponent<Light>(), "_LampGlowObject", Obj("Glow", lamp.transform), "_LampGlowMat", lamp, "_DoorLook", doorLook,
+			"_LampLight", lampLight, "_LampGlowObject", Obj("Glow", lamp.transform), "_LampGlowMat", lamp, "_DoorLook", doorLook,
 			"_DoorOpenAnimation", Anim(door, "BedroomDoor", 2f), "_JewelBox", jewelBox.Box, "_AmbienceMusic", Audio(lamp), "_UniqueName", "DollOnBedScare");
 		ring.SetActive(false);
 		Frames(2);
 		Assert.False(doll.activeSelf);
+		// S is no cue for the scare.
+		PressKey(KeyCode.S);
+		Assert.False(Home.Player.BlockRayCast || SaveFile().GetScareSeen("DollOnBedScare"));
 		SolveClock(jewelBox);
 		Assert.Equal(LinearStoryProgress.BedScareStart, SaveFile().StoryProgress);
 		Push("App");
 		EngineHost.Run(1f);
 		Assert.True(Home.Player.BlockRayCast);
-		return (door, bed, doll, ring);
+		return (door, bed, doll, ring, lampLight);
 	}
 
 	[Fact]
@@ -167,7 +174,16 @@ public class ScareTests : GameTest
 	{
 		var scene = StartDollScare();
 		Aim(scene.Door);
-		EngineHost.Run(8.5f);
+		// The lamp flickers for 1.2 s, a toggle every 0.1 to 0.7 s.
+		int toggles = 0;
+		for (int i = 0; i < 72; ++i)
+		{
+			float before = scene.Lamp.intensity;
+			Frames(1);
+			toggles += before != scene.Lamp.intensity ? 1 : 0;
+		}
+		Assert.InRange(toggles, 1, 12);
+		EngineHost.Run(7.3f);
 		Assert.False(scene.Doll.activeSelf || Home.Flashlight.On);
 
 		// The doll comes on the bed only once the player looks away from it, two seconds after the stinger.
@@ -182,8 +198,9 @@ public class ScareTests : GameTest
 		Assert.True(SaveFile().GetScareSeen("DollOnBedScare"));
 	}
 
-	[Fact]
-	public void Job30_TheArmoireGhostComesWithTheOpenBackPanelAndAgainWithTheFinalKey()
+	/// <summary>The armoire scare beside the back panel puzzle, its ghosts, moths and final key hidden; steps no frame.</summary>
+	static (BackDoor Back, GameObject Crying, GameObject LookingUp, Animator Ghost, GameObject Standing, GameObject KeySpot, GameObject Scratch,
+		Collider Block, AudioSource Nails, AudioClip Laugh) BuildArmoireScare()
 	{
 		BackDoor back = BuildBackDoor();
 		GameObject crying = Obj("GhostInArmoire", null);
@@ -209,8 +226,18 @@ public class ScareTests : GameTest
 			"_NailsAudio", nails, "_FloorScratch", scratch, "_StandingGhost", standing, "_StandingGhostFadeIn", standing.AddComponent<MeshRenderer>(), "_WaypointCollider", waypointBlock);
 		foreach (GameObject hidden in new[] { crying, lookingUp, standing, moths, keySpot, scratch })
 			hidden.SetActive(false);
+		return (back, crying, lookingUp, ghost, standing, keySpot, scratch, waypointBlock, nails, laugh);
+	}
+
+	[Fact]
+	public void Job30_TheArmoireGhostComesWithTheOpenBackPanelAndAgainWithTheFinalKey()
+	{
+		var (back, crying, lookingUp, ghost, standing, keySpot, scratch, waypointBlock, nails, laugh) = BuildArmoireScare();
 		Inventory.Instance.AddToInventory("ArmoireGemInventoryItem");
 		Frames(2);
+		// A is no cue for the scare.
+		PressKey(KeyCode.A);
+		Assert.False(Home.Player.BlockRayCast || SaveFile().GetScareSeen("ArmoireScare"));
 
 		// The gem inserted and the gems sorted, the back panel opens: the scare takes the controls a while.
 		Tap(back.Box.gameObject);
@@ -241,6 +268,19 @@ public class ScareTests : GameTest
 		EngineHost.Run(2f);
 		Assert.False(lookingUp.activeSelf || standing.activeSelf || Home.Player.BlockRayCast);
 		Assert.True(waypointBlock.enabled);
+	}
+
+	[Fact]
+	public void Job30_AfterAReloadBetweenTheStagesTheFinalKeyStillBringsTheGhostBack()
+	{
+		PersistentData.Instance.AddScaresSeen("ArmoireScare");
+		var scene = BuildArmoireScare();
+		Frames(2);
+		Tap(scene.KeySpot.transform.GetChild(1).gameObject);
+		EngineHost.Run(1.6f);
+		Push("Click");
+		Assert.True(Inventory.Instance.HasPrefab("FinalKey2InventoryItem"));
+		Assert.True(scene.LookingUp.activeSelf && scene.Scratch.activeSelf && SaveFile().GetScareSeen("ArmoireScare2"));
 	}
 
 	[Fact]
