@@ -86,14 +86,15 @@ public class BathroomRugSlide : MonoBehaviour, ISelectable
 
         while (elapsedTime < _SlideTime)
         {
-            // The ease-out runs on raw seconds. At 0.5 s the sine is about 0.71, and it reaches 1
-            // at 1 s, which matches the default _SlideTime of 1.
-            float param = Mathf.Sin(elapsedTime * Mathf.PI * 0.5f);
+            // The ease-out runs over _SlideTime. Half way the sine is about 0.71, and it reaches 1
+            // at the end, where the rug is set at its end position.
+            float param = Mathf.Sin(elapsedTime / _SlideTime * Mathf.PI * 0.5f);
             transform.position = Vector3.Lerp(_StartLocation.position, _EndLocation.position, param);
 
             elapsedTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
+        transform.position = _EndLocation.position;
     }
 
     #region ISelectable implementation

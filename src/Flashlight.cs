@@ -104,14 +104,14 @@ public class Flashlight : MonoBehaviour {
         {
             _Light.intensity = minIntensity;
             _LightShaft.SetActive(false);
-            fadetoBlack.color = new Color(0, 0, 0, (thisColor.a - blackIncrement));
+            fadetoBlack.color = new Color(0, 0, 0, (thisColor.a + blackIncrement));
 
         }
         else
         {
             _Light.intensity = maxIntensity;
             _LightShaft.SetActive(true);
-            fadetoBlack.color = new Color(0, 0, 0, (thisColor.a + blackIncrement));
+            fadetoBlack.color = new Color(0, 0, 0, (thisColor.a - blackIncrement));
         }
     }
 
