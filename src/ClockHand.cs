@@ -113,7 +113,7 @@ public class ClockHand : SelectableInteractor
         if (inSwipeType == SwipeType.HorizontalNegative)
         {
             // Each swipe turns the hand by the puzzle's interval. With 20, 0 − 20 wraps to 340 and
-            // 360 + 20 wraps to 20, while 340 + 20 stays at 360.
+            // 340 + 20 wraps to 0.
             float newLocalRot = _LocalRot - _PuzzleParent.WheelDegreeInterval;
             if (newLocalRot > 360)
             {
@@ -129,9 +129,9 @@ public class ClockHand : SelectableInteractor
         else if (inSwipeType == SwipeType.HorizontalPositive)
         {
             float newLocalRot = _LocalRot + _PuzzleParent.WheelDegreeInterval;
-            if (newLocalRot > 360)
+            if (newLocalRot >= 360)
             {
-                newLocalRot = _PuzzleParent.WheelDegreeInterval;
+                newLocalRot = newLocalRot - 360;
             }
             else if (newLocalRot < 0)
             {

@@ -183,9 +183,9 @@ public class ComboLockPuzzle : MonoBehaviour, IPuzzle
     /// <returns></returns>
     public int GetValueForRotation(Vector3 inRotation)
     {
-        // Rounding absorbs float error in eulerAngles, such as 35.9999 becoming 36, so the
-        // exact-match lookup can succeed.
-        Vector3 roundedRotation = new Vector3(Mathf.Round(inRotation.x), Mathf.Round(inRotation.y), Mathf.Round(inRotation.z));
+        // Rounding absorbs float error in eulerAngles, such as 35.9999 becoming 36 and 359.9999
+        // becoming 0, so the exact-match lookup can succeed.
+        Vector3 roundedRotation = new Vector3(Mathf.Round(inRotation.x) % 360f, Mathf.Round(inRotation.y) % 360f, Mathf.Round(inRotation.z) % 360f);
         int value;
         if (_WheelRotationValueLookup.TryGetValue(roundedRotation, out value))
         {

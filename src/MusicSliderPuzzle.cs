@@ -81,6 +81,8 @@ public class MusicSliderPuzzle : MonoBehaviour, IPuzzle
 			GameInstance.Instance.HandlePuzzlesCompleted -= HandlePuzzlesCompleted;
 			GameInstance.Instance.HandleObjectBeingExamined -= HandleObjectBeingExamined;
 			GameInstance.Instance.HandleLeavingObjectExamined -= HandleLeavingObjectExamined;
+			// The leaving handler no longer hears the exit below, so the release listening ends here.
+			_ShouldListenForControllerUnSelect = false;
 			GameInstance.Instance.CurrentPlayer.TryToExitCurrentlySelectedItem();
 			// The open animation waits until the object has moved back to its origin.
 			GameInstance.Instance.HandleObjectTransitionToOrigin += WinningTransitionComplete;

@@ -53,7 +53,7 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
             {
                 base.OnSelected();
                 _IsSelected = true;
-                _StartPosition = new Vector2(transform.position.x, transform.position.y);
+                _StartPosition = new Vector2(GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.x, GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.y);
             }
         }
     }
@@ -155,7 +155,7 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
 
                 // Resetting the reference point means a continued drag needs another full
                 // threshold to take the next step.
-                _StartPosition = new Vector2(transform.position.x, transform.position.y);
+                _StartPosition = new Vector2(GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.x, GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.y);
 
                 PuzzleParent.HandleMoveCompleted(isWinningMove);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -341,14 +342,16 @@ public class PuzzleTests : GameTest
 		lid.GetComponent<Collider>().enabled = false;
 		Animation lidOpens = Anim(lid, "LidOpen");
 		Add<SelectableInteractor>(lid, "_OnSelectedAnimations", new List<Animation> { lidOpens });
-		ComboLockPuzzleWheel[] wheels = new ComboLockPuzzleWheel[2];
-		for (int i = 0; i < 2; ++i)
+		ComboLockPuzzleWheel[] wheels = new ComboLockPuzzleWheel[3];
+		for (int i = 0; i < 3; ++i)
 		{
 			GameObject wheel = Obj("Wheel" + i, box.transform, V(0.4f * i - 0.2f, 0, 0), 0.2f, true);
 			wheels[i] = Add<ComboLockPuzzleWheel>(wheel, "_AudioSource", Audio(wheel));
 		}
+		// The third wheel is left a hundredth of a degree short of 0 in the scene: it still reads 5.
+		wheels[2].transform.localRotation = Quaternion.Euler(-0.01f, 0f, 0f);
 		ComboLockPuzzle combo = Add<ComboLockPuzzle>(Obj("Lock", box.transform), "_SelectableObject", box, "_ObjectToSelectOnWin", lid,
-			"_UniqueName", "ComboLock", "_Wheels", new List<ComboLockPuzzleWheel>(wheels), "_WinningValues", new List<int> { 2, 6 });
+			"_UniqueName", "ComboLock", "_Wheels", new List<ComboLockPuzzleWheel>(wheels), "_WinningValues", new List<int> { 2, 6, 5 });
 		Holds(box, combo);
 		Frames(2);
 		Tap(box.gameObject);
@@ -356,7 +359,7 @@ public class PuzzleTests : GameTest
 		// Wheels start at 5; each 36 degree turn up counts one down, so three (108 degrees) give 2.
 		Spin(wheels[0], SwipeType.VerticalPositive, 3);
 		Spin(wheels[1], SwipeType.VerticalPositive, 1);
-		Assert.Equal(new[] { 2, 4 }, Array.ConvertAll(wheels, w => w.CurrentValue));
+		Assert.Equal(new[] { 2, 4, 5 }, Array.ConvertAll(wheels, w => w.CurrentValue));
 		Assert.NotEqual(PuzzleState.Completed, Saved(combo));
 
 		Spin(wheels[1], SwipeType.VerticalNegative, 2);
@@ -382,6 +385,20 @@ public class PuzzleTests : GameTest
 		Assert.Equal(PuzzleState.Completed, Saved(clock.Puzzle));
 		Assert.False(clock.Blocker.enabled);
 		Assert.Equal(clock.Gems, GameInstance.Instance.CurrentlySelectedObject);
+	}
+
+	[Fact]
+	public void PuzzleClockHands_AHandTurnedOnFrom340ReachesAWinAt0()
+	{
+		Clock clock = BuildClock();
+		EngineHost.Set(clock.Puzzle, "_WinningMinuteHandRotation", 0f);
+		Frames(2);
+		Tap(clock.Box.gameObject);
+		Turn(clock.Minute, SwipeType.HorizontalNegative, 1);
+		Turn(clock.Hour, SwipeType.HorizontalPositive, 2);
+		Assert.Equal(PuzzleState.Started, Saved(clock.Puzzle));
+		Turn(clock.Minute, SwipeType.HorizontalPositive, 1);
+		Assert.Equal(PuzzleState.Completed, Saved(clock.Puzzle));
 	}
 
 	[Fact]
@@ -597,6 +614,13 @@ public class PuzzleTests : GameTest
 		EngineHost.Run(1.2f);
 		Assert.True(lid.isPlaying && dancer.isPlaying);
 		Assert.True(tune.isPlaying && tune.clip == completion);
+
+		// Back in the room, a click elsewhere no longer drops the knobs and writes the save.
+		string save = Path.Combine(SaveFolder, "User0.ow");
+		File.Delete(save);
+		EngineHost.ControllerOrientation = Quaternion.LookRotation(V(0, 0, -1));
+		Push("Click");
+		Assert.False(File.Exists(save));
 	}
 
 	[Fact]
@@ -699,6 +723,39 @@ public class PuzzleTests : GameTest
 		EngineHost.Run(1.5f);
 		Assert.True(unlocks.isPlaying);
 		Assert.Equal(SelectableObject.State.InUse, box.CurrentState);
+	}
+
+	[Fact]
+	public void PuzzleSlideBlock_APieceHeldAwayFromItsMiddleMovesOnlyWithTheDrag()
+	{
+		// One three-cell piece on a 5 x 1 board (cells 0-2), its pivot in the middle cell; it is held near its far end.
+		const float cell = 0.0308f;
+		SelectableObject box = Examinable("JewelBoxLid", V(0, 2, 1));
+		Transform board = Obj("Board", box.transform).transform;
+		board.localRotation = Quaternion.Euler(90f, 0f, 0f);
+		GameObject puzzleObject = Obj("SlideBlock", box.transform, V(0, -0.5f, 0), 0.1f, true);
+		SlideBlockPuzzlePiece piece = Add<SlideBlockPuzzlePiece>(Obj("Block", board, V(-cell, 0, 0), 0.025f, true),
+			"_InitialPositions", new List<Vector2> { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(2f, 0f) }, "_OptionalWaypointRequirement", Home["A"]);
+		piece.transform.localScale = V(3 * cell, 0.025f, 0.025f);
+		Add<SlideBlockPuzzle>(puzzleObject, "_BoardWidth", 5, "_BoardHeight", 1, "_PuzzlePieces", new List<SlideBlockPuzzlePiece> { piece },
+			"_PuzzlePieceMoveAudioClips", new List<AudioClip> { Clip() }, "_PuzzleName", "SlideBlock", "_ParentObject", box, "_PuzzlePieceMoveAudioSource", Audio(puzzleObject));
+		Frames(2);
+		Tap(box.gameObject);
+		Vector3 start = piece.transform.position;
+		Vector3 eye = Home.Player.RayGiver.GetRay().origin;
+
+		EngineHost.ControllerOrientation = Quaternion.LookRotation(start + V(-1.3f * cell, 0, 0) - eye);
+		Steps(3);
+		EngineHost.SetButton("Click", true);
+		Steps(3);
+		Assert.Equal(start, piece.transform.position);
+
+		// Dragged on by a bit more than a cell, it follows by one cell.
+		EngineHost.ControllerOrientation = Quaternion.LookRotation(start + V(-2.4f * cell, 0, 0) - eye);
+		Steps(3);
+		EngineHost.SetButton("Click", false);
+		Steps(2);
+		Assert.True((piece.transform.position - start - V(-cell, 0, 0)).magnitude < 0.001f);
 	}
 
 	[Fact]
