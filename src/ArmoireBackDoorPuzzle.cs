@@ -114,6 +114,7 @@ public class ArmoireBackDoorPuzzle : MonoBehaviour, IPuzzle
         // The transition event also fires for other objects, hence the name check.
         if (_SelectableObjectParent.UniqueName == inSelectableObjectName)
         {
+            GameInstance.Instance.HandleObjectTransitionToOrigin -= WinningTransitionComplete;
             _AudioSource.clip = _OpenDoorAudioClip;
             _AudioSource.Play();
             PerformCompleteActions();

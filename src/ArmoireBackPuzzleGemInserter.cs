@@ -72,8 +72,8 @@ public class ArmoireBackPuzzleGemInserter : MonoBehaviour, ISelectable
     }
 
     /// <summary>
-    /// Any state other than Started, including Completed, disables the puzzle collider rather than
-    /// this inserter's collider.
+    /// Any state other than Started, including Completed, disables the puzzle collider; Completed
+    /// also disables this inserter's collider.
     /// </summary>
     public void HandlePuzzleState()
     {
@@ -86,6 +86,10 @@ public class ArmoireBackPuzzleGemInserter : MonoBehaviour, ISelectable
         else
         {
             _PuzzleParent.GetComponent<Collider>().enabled = false;
+            if (ps == PuzzleState.Completed)
+            {
+                _Collider.enabled = false;
+            }
         }
     }
 

@@ -174,6 +174,7 @@ public class ArmoireDoorPuzzle : MonoBehaviour, IPuzzle
     {
         if (_SelectableObjectParent.UniqueName == inSelectableObjectName)
         {
+            GameInstance.Instance.HandleObjectTransitionToOrigin -= WinningTransitionComplete;
             PerformCompleteActions();
         }
     }

@@ -95,6 +95,7 @@ public class ClockHandsPuzzle : MonoBehaviour, IPuzzle
     {
         if (_SelectableObjectParent.UniqueName == inSelectableObjectName)
         {
+            GameInstance.Instance.HandleObjectTransitionToOrigin -= WinningTransitionComplete;
             _GemDrawer.OnSelected();
             HandlePuzzleState();
         }

@@ -56,7 +56,7 @@ public class ClockStateMachine : MonoBehaviour
         clockOn = false;
         clockAnim.SetBool("Activate", false);
         glowClockAnim.SetBool("Activate", false);
-        
+        _ClockMachineAudioSource.Stop();
     }
 
     public void SetClockState(int inClockState)

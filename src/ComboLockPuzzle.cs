@@ -151,6 +151,7 @@ public class ComboLockPuzzle : MonoBehaviour, IPuzzle
     {
         if (_SelectableObject.UniqueName == inSelectableObjectName)
         {
+            GameInstance.Instance.HandleObjectTransitionToOrigin -= WinningTransitionComplete;
             PerformCompleteActions();
         }
     }

@@ -42,8 +42,9 @@ public class ComboLockPuzzleWheel : SelectableInteractor
     void Start()
     {
         // The x angle is tracked separately because eulerAngles can come back in the (180 - x,
-        // 180, 180) form, which would break the step arithmetic.
-        _OldX = this.transform.localRotation.eulerAngles.x;
+        // 180, 180) form, which would break the step arithmetic; that form is turned back here.
+        Vector3 startAngles = this.transform.localRotation.eulerAngles;
+        _OldX = Mathf.Abs(startAngles.y - 180f) < 90f ? (540f - startAngles.x) % 360f : startAngles.x;
         this.transform.localRotation = Quaternion.Euler(new Vector3(_OldX, 0f, 0f));
     }
 

@@ -154,6 +154,8 @@ public class MosaicPuzzlePiece : MonoBehaviour, ISelectable
 
     public void OnUnHighlighted()
     {
+		// The copy that OnHighlighted made by reading material is replaced below, so it goes.
+		Destroy(_Renderer.material);
 		// The selected piece keeps its swap highlight after the pointer leaves.
 		if (_PuzzleParent.CurrentlySelectedPiece == this)
 		{

@@ -77,7 +77,7 @@ public class MusicSliderPuzzle : MonoBehaviour, IPuzzle
 		{
 			GameInstance.Instance.CurrentPlayer.PlayPuzzleWinAudio();
 			// Unsubscribing makes the win sound play only once. WinningTransitionComplete stays
-			// subscribed.
+			// subscribed until it has run.
 			GameInstance.Instance.HandlePuzzlesCompleted -= HandlePuzzlesCompleted;
 			GameInstance.Instance.HandleObjectBeingExamined -= HandleObjectBeingExamined;
 			GameInstance.Instance.HandleLeavingObjectExamined -= HandleLeavingObjectExamined;
@@ -103,6 +103,7 @@ public class MusicSliderPuzzle : MonoBehaviour, IPuzzle
 	{
 		if (_SelecteableObjectParent.UniqueName == inSelectableObjectName)
 		{
+			GameInstance.Instance.HandleObjectTransitionToOrigin -= WinningTransitionComplete;
 			PerformCompleteActions();
 		}
 	}
