@@ -77,10 +77,12 @@ public class MusicSliderPuzzle : MonoBehaviour, IPuzzle
 		{
 			GameInstance.Instance.CurrentPlayer.PlayPuzzleWinAudio();
 			// Unsubscribing makes the win sound play only once. WinningTransitionComplete stays
-			// subscribed.
+			// subscribed until it has run.
 			GameInstance.Instance.HandlePuzzlesCompleted -= HandlePuzzlesCompleted;
 			GameInstance.Instance.HandleObjectBeingExamined -= HandleObjectBeingExamined;
 			GameInstance.Instance.HandleLeavingObjectExamined -= HandleLeavingObjectExamined;
+			// The leaving handler no longer hears the exit below, so the release listening ends here.
+			_ShouldListenForControllerUnSelect = false;
 			GameInstance.Instance.CurrentPlayer.TryToExitCurrentlySelectedItem();
 			// The open animation waits until the object has moved back to its origin.
 			GameInstance.Instance.HandleObjectTransitionToOrigin += WinningTransitionComplete;
@@ -101,6 +103,7 @@ public class MusicSliderPuzzle : MonoBehaviour, IPuzzle
 	{
 		if (_SelecteableObjectParent.UniqueName == inSelectableObjectName)
 		{
+			GameInstance.Instance.HandleObjectTransitionToOrigin -= WinningTransitionComplete;
 			PerformCompleteActions();
 		}
 	}
