@@ -115,9 +115,7 @@ public class InventoryInterface : MonoBehaviour
 			}
 		}
 
-		// Only the height is reset here; count carries over so fixed items follow the inventory
-		// slots.
-		yOffset = -0.3f;
+		// Count and height carry over so fixed items follow the inventory slots.
 		for (int p = 0; p < _ConstantObjectPrefabs.Count; p++)
 		{
 			if (count >= 12)

@@ -15,6 +15,7 @@ public class InventoryMenuItemSelectedInterface : MonoBehaviour
 	[SerializeField] private TMPro.TextMeshPro _Description;
 
 	private InventoryMenuItem _InventoryMenuItem;
+	private InventoryMenuItem _SelectedMenuItem;
 
     void Start()
     {
@@ -25,6 +26,7 @@ public class InventoryMenuItemSelectedInterface : MonoBehaviour
 	{
 		// Items without a description key use the other anchor and get blank text.
 		var transformToUse = string.IsNullOrEmpty(inItem.DescriptionKey) ? _NoDescriptionInventoryMenuItemTransform : _InventoryMenuItemTransform;
+		_SelectedMenuItem = inItem;
 		_InventoryMenuItem = Instantiate(inItem, transformToUse.position, inItem.transform.rotation, transform);
 
 		StartCoroutine(FadeIn());
@@ -45,7 +47,7 @@ public class InventoryMenuItemSelectedInterface : MonoBehaviour
 		// Pressing again during the fade starts another FadeOut and sends the event again.
 		if (GvrController.AppButtonDown)
 		{
-			GameInstance.Instance.HandleInventoryMenuItemUnSelected.Invoke(_InventoryMenuItem);
+			GameInstance.Instance.HandleInventoryMenuItemUnSelected.Invoke(_SelectedMenuItem);
 			GameInstance.Instance.CurrentPlayer.PlayLeavingInventoryMenuItemClip();
             StartCoroutine(FadeOut());
 		}

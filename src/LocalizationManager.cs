@@ -102,12 +102,13 @@ public class LocalizationManager
 				continue;
 			}
 
-			// Each line is key=value; a value containing '=' splits into more than two parts and
-			// logs an error.
-			string[] vals = line.Split('='); 
+			// Each line is key=value, split at the first '=' so the value may hold more; a line
+			// without one logs an error and is skipped.
+			string[] vals = line.Split(new char[] { '=' }, 2); 
 			if (vals.Length != 2)
 			{
 				Debug.LogError("Formatting issue in line " + line); 
+				continue;
 			}
 
 			// Dictionary.Add throws on a key that appears twice in the file.

@@ -102,8 +102,11 @@ public class PersistentData
 	{
 		string FilePath = System.IO.Path.Combine(Application.persistentDataPath, _FileNames[inIndex]);
 		System.IO.File.Delete(FilePath);
-		// Clears the in-memory data even when the deleted slot is not the loaded one.
-		_Data = new DataBlob();
+		// The in-memory data is cleared only when the deleted slot is the loaded one.
+		if (inIndex == _LoadedFileIndex)
+		{
+			_Data = new DataBlob();
+		}
 	}
 
 	private void LoadFile(bool inShouldCreate)
@@ -112,10 +115,11 @@ public class PersistentData
 
 		if (!System.IO.File.Exists(FilePath))
 		{
-			// Writes the current in-memory data as the new file, so the slot starts with whatever
-			// was loaded before unless it was cleared first.
+			// A slot without a file starts from nothing; when asked, that empty data is written as
+			// the new file.
 			if (inShouldCreate)
 			{
+				_Data = new DataBlob();
 				WriteFile();
 			}
 			else

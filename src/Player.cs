@@ -227,6 +227,7 @@ public class Player : MonoBehaviour
             _Flashlight.SetActive(false);
             _PuzzleInteractor.SetActive(true);
             _InspectionLight.gameObject.SetActive(true);
+            RayGiver = _PuzzleInteractor.GetComponent(typeof(IRayGiver)) as IRayGiver;
         }
         // Pushes the cursor forward along its local z by the player-to-item distance, so it sits
         // at the item's cursor location, e.g. an item 1.5 units away gives z = 1.5.
@@ -254,6 +255,7 @@ public class Player : MonoBehaviour
             _Flashlight.SetActive(true);
             _PuzzleInteractor.SetActive(false);
             _InspectionLight.gameObject.SetActive(false);
+            RayGiver = _Flashlight.GetComponent(typeof(IRayGiver)) as IRayGiver;
         }
 
         // Restores the saved state and then marks Puzzle as previous.

@@ -129,8 +129,8 @@ public class SaveSlotFolder : MonoBehaviour
 	
 	public void StartNewGame()
 	{
-		// Any old save in this slot, and the data loaded from another slot, is cleared before the
-		// slot is made current.
+		// Any old save in this slot is cleared before the slot is made current, which then starts
+		// from nothing.
 		PersistentData.Instance.ClearFile(_SaveSlotIndex);
 		
 		PersistentData.Instance.SetSaveFile(_SaveSlotIndex);

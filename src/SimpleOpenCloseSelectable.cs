@@ -79,7 +79,7 @@ public class SimpleOpenCloseSelectable : MonoBehaviour, ISelectable {
 
 	/// <summary>
 	/// The highlight object shown depends on the current state; toggling while highlighted leaves
-	/// the other state's highlight active until unhighlight.
+	/// the other state's highlight active until unhighlight, which turns both off.
 	/// </summary>
 	public void OnHighlighted()
 	{
@@ -108,21 +108,14 @@ public class SimpleOpenCloseSelectable : MonoBehaviour, ISelectable {
 
 	public void OnUnHighlighted()
 	{
-		if (_State == State.Closed)
+		if (_ClosedHighlightGameObject != null)
 		{
-			if (_ClosedHighlightGameObject != null)
-			{
-				_ClosedHighlightGameObject.SetActive(false);
-			}
+			_ClosedHighlightGameObject.SetActive(false);
 		}
 
-		else
+		if (_OpenHighlightGameObject != null)
 		{
-			if (_OpenHighlightGameObject != null)
-			{
-				_OpenHighlightGameObject.SetActive(false);
-
-			}
+			_OpenHighlightGameObject.SetActive(false);
 
 		}
 	}

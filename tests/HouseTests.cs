@@ -146,7 +146,7 @@ public class HouseTests : GameTest
 		Assert.False(rig.Flashlight.gameObject.activeSelf);
 		EngineHost.Run(1.2f);
 		Assert.Equal(SelectableObject.State.InUse, box.CurrentState);
-		Near(new Vector3(0f, 2f, 2f), box.transform.position, 0.1f);
+		Near(new Vector3(0f, 2f, 2f), box.transform.position);
 		House.Click(rig, part);
 		EngineHost.Run(1.2f);
 		Assert.Equal(SelectableObject.State.ChildObjectInUse, box.CurrentState);
@@ -248,8 +248,9 @@ public class HouseTests : GameTest
 		Animator doorAnimator = door.AddComponent<Animator>();
 		AudioSource doorAudio = door.AddComponent<AudioSource>();
 		AudioClip openSound = EngineHost.MakeAudioClip("Creak", 1f);
+		GameObject closedGlow = House.Object(door.transform, "ClosedGlow", Vector3.zero);
 		House.Add<SimpleOpenCloseSelectable>(door, "_Animator", doorAnimator, "_AudioSource", doorAudio, "_OpenSound", openSound,
-			"_CloseSound", EngineHost.MakeAudioClip("Slam", 1f));
+			"_CloseSound", EngineHost.MakeAudioClip("Slam", 1f), "_ClosedHighlightGameObject", closedGlow, "_OpenHighlightGameObject", House.Object(door.transform, "OpenGlow", Vector3.zero));
 		Frames(2);
 		Assert.False(caption.gameObject.activeSelf);
 		House.Click(rig, painting);
@@ -267,6 +268,9 @@ public class HouseTests : GameTest
 		Assert.True(doorAnimator.GetBool("Open"));
 		Assert.Same(openSound, doorAudio.clip);
 		Assert.True(doorAudio.isPlaying);
+		House.PointAt(rig, painting);
+		Frames(2);
+		Assert.False(closedGlow.activeSelf);
 		House.Click(rig, door);
 		Assert.False(doorAnimator.GetBool("Open"));
 	}
@@ -304,6 +308,7 @@ public class HouseTests : GameTest
 		Near(new Vector3(-2f, 2f, 2f), item.transform.position);
 		House.Click(rig, item.gameObject);
 		Assert.Equal(Player.State.InspectingObject, rig.Player.CurrentState);
+		Assert.Same(rig.PuzzleInteractor.GetComponent(typeof(IRayGiver)), rig.Player.RayGiver);
 		EngineHost.Run(2f);
 		Near(rig.InventoryItemInspectionPoint.position, item.transform.position, 0.05f);
 		Assert.True(rig.SubtitleText.gameObject.activeInHierarchy);
@@ -312,6 +317,7 @@ public class HouseTests : GameTest
 		Assert.Contains("Key", Inventory.Instance.GetPrefabNames());
 		Assert.Equal(Player.State.Stationary, rig.Player.CurrentState);
 		Assert.True(rig.Flashlight.gameObject.activeSelf);
+		Assert.Same(rig.Flashlight.gameObject.GetComponent(typeof(IRayGiver)), rig.Player.RayGiver);
 		EngineHost.Run(1f);
 		Assert.False(rig.SubtitleText.gameObject.activeInHierarchy);
 		Assert.Contains("KeySpawner", Slot());
@@ -380,6 +386,28 @@ public class HouseTests : GameTest
 		Assert.Equal(Player.State.Inventory, rig.Player.CurrentState);
 		EngineHost.Run(1.2f);
 		Assert.True(panel == null);
+		EngineHost.ControllerOrientation = Quaternion.LookRotation(Vector3.up);
+		Frames(2);
+		Assert.Equal(Vector3.one, GameObject.Find("Key").transform.Find("Mesh").localScale);
+	}
+
+	[Fact]
+	public void Job17_FixedItemsFollowTheHeldItemsOntoTheSecondRing()
+	{
+		House.Rig rig = House.Build();
+		for (int i = 0; i < 12; ++i)
+		{
+			House.MenuItem(rig, "Item" + i, "");
+			Inventory.Instance.AddToInventory("Item" + i);
+		}
+		Set(rig.Prefabs.Find("InventoryWheel").GetComponent<InventoryInterface>(), "_ConstantObjectPrefabs", new List<InventoryMenuItem> { House.MenuItem(rig, "Fixed", "") });
+		Frames(2);
+		Press("App");
+		Frames(2);
+		Transform wheel = Object.FindObjectOfType<InventoryInterface>().transform.Find("Items");
+		Vector3 fixedAt = wheel.Find("Fixed").position;
+		Assert.Equal(14, wheel.childCount);
+		Assert.Single(Enumerable.Range(0, wheel.childCount), i => Vector3.Distance(wheel.GetChild(i).position, fixedAt) < 0.1f);
 	}
 
 	[Fact]

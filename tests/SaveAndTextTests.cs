@@ -30,6 +30,15 @@ public class SaveAndTextTests : GameTest
 	}
 
 	[Fact]
+	public void Job10_ALineIsSplitAtItsFirstEqualsSignAndOneWithoutIsSkipped()
+	{
+		Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", "French");
+		EngineHost.RegisterAsset("French", new TextAsset("Broken line\nSum=1+1=2\n" + GameTitleKey + "=Jeu"));
+		Assert.Equal("1+1=2", LocalizationManager.Instance.Get("Sum"));
+		Assert.Equal("Jeu", LocalizationManager.Instance.Get(GameTitleKey));
+	}
+
+	[Fact]
 	public void Job11_CreditsNameDilatesInHoldsFadesAndGoes()
 	{
 		TextMeshPro name = Make<TextMeshPro>("CreditsName");
@@ -76,10 +85,12 @@ public class SaveAndTextTests : GameTest
 	}
 
 	[Fact]
-	public void SaveAndText_ClearFileDeletesTheSlotAndForgetsItsData()
+	public void SaveAndText_ClearFileDeletesTheSlotAndForgetsItsDataOnlyIfLoaded()
 	{
 		PersistentData.Instance.SetSaveFile(2);
 		PersistentData.Instance.AddScaresSeen("DollOnBed");
+		PersistentData.Instance.ClearFile(1);
+		Assert.True(PersistentData.Instance.GetScareSeen("DollOnBed"));
 		PersistentData.Instance.ClearFile();
 		Assert.False(File.Exists(Path.Combine(SaveFolder, "User2.ow")));
 		Assert.False(PersistentData.Instance.GetScareSeen("DollOnBed"));
