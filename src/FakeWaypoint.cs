@@ -65,6 +65,7 @@ public class FakeWaypoint : MonoBehaviour , ISelectable
 	public void OnUnSelected()
 	{
 		_State = MaterialState.FadingOut;
+		selected = true;
 		GetComponent<Collider>().enabled = false;
 		// The collider is turned off so the decoy cannot be selected again while it fades out.
 		_FinalScare.CueEndDoll();
@@ -83,7 +84,11 @@ public class FakeWaypoint : MonoBehaviour , ISelectable
 	
 	public void OnUnHighlighted()
 	{
-		_State = MaterialState.FadingIn;
+		// Once clicked the decoy keeps fading out, though the ray no longer finds its collider.
+		if (!selected)
+		{
+			_State = MaterialState.FadingIn;
+		}
 		_GlowGameObject.SetActive(false);
 	}
 	
@@ -114,9 +119,9 @@ public class FakeWaypoint : MonoBehaviour , ISelectable
                 float dAmount = _Renderer.material.GetFloat("_SliceAmount");
                 _Renderer.material.SetFloat("_SliceAmount",Mathf.Lerp(dAmount, _MatMaxSlice, _MatSliceSpeed * Time.deltaTime));
 				
-                // selected is never set, so this deactivation does not run. Lerp toward 0 would
-                // also reach exactly 0 only after many frames.
-                if (selected && _MatCurrentAlpha == 0f)
+                // Lerp toward 0 never reaches exactly 0 in floats, so a near-zero alpha counts as
+                // faded out.
+                if (selected && _MatCurrentAlpha < 0.01f)
                 {
                         gameObject.SetActive(false);
                 }

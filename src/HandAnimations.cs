@@ -96,6 +96,12 @@ public class HandAnimations : MonoBehaviour {
 
 	}
 
+    // Deactivation stops both coroutines, so their handles are cleared for Update to restart them.
+    void OnDisable () {
+        boolThread = null;
+        trigThread = null;
+    }
+
     IEnumerator boolChange(float waitTime) {
         yield return new WaitForSeconds(waitTime);
 

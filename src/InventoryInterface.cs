@@ -177,6 +177,8 @@ public class InventoryInterface : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 		float elapsedTime = 0f;
+		// Shrink left the root at zero, so it is restored first for the items' growth to show.
+		transform.localScale = Vector3.one;
 
 		while (elapsedTime < 1f)
 		{

@@ -136,6 +136,11 @@ public class InventoryMenuItem : MonoBehaviour, ISelectable
 		GameInstance.Instance.HandleInventoryMenuItemUnSelected += HandleInventoryMenuItemUnSelected;
     }
 
+	void OnDestroy()
+	{
+		GameInstance.Instance.HandleInventoryMenuItemUnSelected -= HandleInventoryMenuItemUnSelected;
+	}
+
 	void HandleInventoryMenuItemUnSelected(InventoryMenuItem inUnselectedItem)
 	{
 		// Only the item that was unselected leaves the selected state; the event goes to every

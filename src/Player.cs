@@ -223,7 +223,7 @@ public class Player : MonoBehaviour
         if (CurrentState == State.Stationary)
         {
             _InspectionBlackoutSphere = Instantiate(_InspectionBlackoutSpherePrefab);
-            _InspectionBlackoutSphere.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+            _InspectionBlackoutSphere.transform.position = new Vector3(transform.position.x, transform.position.y - 2f, transform.position.z);
             _Flashlight.SetActive(false);
             _PuzzleInteractor.SetActive(true);
             _InspectionLight.gameObject.SetActive(true);

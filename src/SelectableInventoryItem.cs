@@ -149,9 +149,10 @@ public class SelectableInventoryItem : MonoBehaviour, ISelectable, IFromSpawner
 	
 			// Progress runs 0 to 1 over _InpectionTransitionTime; with 1.5 s, half a second in
 			// gives about 0.33.
-			float lerpT = (Time.time - _TransitionStartTime) / _InpectionTransitionTime;
+			float lerpT = Mathf.Min((Time.time - _TransitionStartTime) / _InpectionTransitionTime, 1.0f);
 			
-			if(lerpT <= 1.0f)
+			// Runs until the transition has finished, the last time at progress 1.
+			if(!isSelectionAvailable)
 			{
 				transform.position = Vector3.Lerp(_StartPosition, _InspectionLocation, lerpT);
 				transform.localScale = Vector3.Lerp(_OriginalScale, _OriginalScale * _InspectionScale, lerpT);
@@ -164,7 +165,7 @@ public class SelectableInventoryItem : MonoBehaviour, ISelectable, IFromSpawner
 
 				_TapToAddText.renderer.material.SetFloat("_FaceDilate", (lerpT -1));
 			}
-			else
+			if(lerpT >= 1.0f)
 			{
 				// Clicks are accepted only once the transition has finished.
 				isSelectionAvailable = true;
