@@ -534,7 +534,7 @@ public class SelectableObject : MonoBehaviour, ISelectable
 		case State.TransitioningToUse:
 		{
 			// Progress in 0..1 over _TransitionTime; with no custom interaction transform the
-			// transition completes on its first frame and the object stays where it is.
+			// transition completes on its first frame.
 			float useProgress = (Time.time - _TransitionStartTime) / _TransitionTime;
 			if (useProgress >= 1f || _CustomInteractionTransform == null)
 			{
@@ -562,7 +562,6 @@ public class SelectableObject : MonoBehaviour, ISelectable
 				}
 			}
 			// Also runs on the finishing frame, at progress 1, so the pose lands on the target.
-			if (_CustomInteractionTransform != null)
 			{
 				transform.position = Vector3.Lerp(_OriginalLocation.position, InteractionLocation + _TransitionOffset, useProgress);
 				if (_UseOriginalScaleOnInspection)

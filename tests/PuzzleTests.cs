@@ -67,12 +67,12 @@ static class Bench
 		return go.AddComponent<TextMeshPro>();
 	}
 
-	/// <summary>A puzzle box examined from A: its collider is off in use, the cursor on it; solved, it goes back.</summary>
+	/// <summary>A puzzle box examined from A: brought to the inspection point, its collider off in use; solved, it goes back.</summary>
 	public static SelectableObject Examinable(string inName, Vector3 inPosition)
 	{
 		GameObject go = Obj(inName, null, inPosition, 1f, true);
-		return Add<SelectableObject>(go, "_UniqueName", inName, "_AssociatedWaypoint", Home["A"], "_OriginalLocation", go.transform,
-			"_CustomInteractionCursorTransform", go.transform, "_CanRotateWhenInUse", false, "_TransitionToSecondaryUseOnPuzzleCompletion", false,
+		return Add<SelectableObject>(go, "_UniqueName", inName, "_AssociatedWaypoint", Home["A"], "_OriginalLocation", Obj(inName + "Origin", null, inPosition).transform,
+			"_CanRotateWhenInUse", false, "_TransitionToSecondaryUseOnPuzzleCompletion", false,
 			"_OnInUseCollidersToDisable", new List<Collider> { go.GetComponent<Collider>() });
 	}
 
@@ -355,6 +355,7 @@ public class PuzzleTests : GameTest
 		Holds(box, combo);
 		Frames(2);
 		Tap(box.gameObject);
+		Assert.True((Home.InspectionPoint.position - box.transform.position).magnitude < 0.001f);
 
 		// Wheels start at 5; each 36 degree turn up counts one down, so three (108 degrees) give 2.
 		Spin(wheels[0], SwipeType.VerticalPositive, 3);
