@@ -1,33 +1,18 @@
 namespace TMPro
 {
-    public enum CaretPosition
-    {
-        None,
-        Left,
-        Right,
-    }
-
-
-    public enum Compute_DistanceTransform_EventTypes
-    {
-        Processing,
-        Completed,
-    }
-
-    public enum MaskingOffsetMode
-    {
-        Percentage,
-        Pixel,
-    }
-
-
     /// <summary>
-    /// Values are explicit integers; keep them fixed when adding or reordering members.
+    /// Enumeration containing Text Overflow options
     /// </summary>
-    public enum MaskingTypes
+    public enum TextOverflowModes
     {
-        MaskOff = 0,
-        MaskHard = 1,
-        MaskSoft = 2,
+        /// <summary>
+        /// Overflow is the zero value, so it is the default mode.
+        /// </summary>
+        Overflow,
+        Ellipsis,
+        Masking,
+        Truncate,
+        ScrollRect,
+        Page,
     }
 }
