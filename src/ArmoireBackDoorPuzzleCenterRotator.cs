@@ -139,18 +139,18 @@ public class ArmoireBackDoorPuzzleCenterRotator : ArmoireBackDoorPuzzleRotator
         float rotMod = inIsClockwise ? 90f : -90f;
         // Each turn is a quarter turn, matching the four slots. From 0 anticlockwise, -90 wraps to
         // 270. From 270 clockwise the result is 360, which is not above 360 and so is kept.
-        float newZ = (_LocalRot + rotMod);
+        float newLocalRot = (_LocalRot + rotMod);
 
-        if (newZ > 360)
+        if (newLocalRot > 360)
         {
-            newZ = rotMod;
+            newLocalRot = rotMod;
         }
-        else if (newZ < 0)
+        else if (newLocalRot < 0)
         {
-            newZ = 360 + newZ;
+            newLocalRot = 360 + newLocalRot;
         }
 
-        _LocalRot = newZ;
+        _LocalRot = newLocalRot;
 
         Quaternion toRot = Quaternion.Euler(_LocalRot, 0, 0);
 

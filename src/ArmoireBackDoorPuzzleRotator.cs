@@ -94,20 +94,20 @@ public class ArmoireBackDoorPuzzleRotator : MonoBehaviour, ISelectable
 
         Quaternion fromRot = Quaternion.Euler(_LocalRot, 0, 0);
         float rotMod = inIsClockwise ? 90f : -90f;
-        float newZ = (_LocalRot + rotMod);
+        float newLocalRot = (_LocalRot + rotMod);
 
-        Debug.Log("OldRot X is " + _LocalRot + " NewRotX is " + newZ);
+        Debug.Log("OldRot X is " + _LocalRot + " NewRotX is " + newLocalRot);
 
-        if (newZ > 360)
+        if (newLocalRot > 360)
         {
-            newZ = rotMod;
+            newLocalRot = rotMod;
         }
-        else if (newZ < 0)
+        else if (newLocalRot < 0)
         {
-            newZ = 360 + newZ;
+            newLocalRot = 360 + newLocalRot;
         }
 
-        _LocalRot = newZ;
+        _LocalRot = newLocalRot;
         Debug.Log("NewNewZ is " + _LocalRot);
 
         Quaternion toRot = Quaternion.Euler(_LocalRot, 0, 0);

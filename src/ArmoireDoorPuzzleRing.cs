@@ -48,34 +48,34 @@ public class ArmoireDoorPuzzleRing : SelectableInteractor
         if (inSwipeType == SwipeType.HorizontalNegative)
         {
             // With the default 20 degree interval, swiping from 0 gives -20, which wraps to 340.
-            float newZ = _LocalRot - _PuzzleParent.WheelDegreeInterval;
-            if (newZ > 360)
+            float newLocalRot = _LocalRot - _PuzzleParent.WheelDegreeInterval;
+            if (newLocalRot > 360)
             {
-                newZ = _PuzzleParent.WheelDegreeInterval;
+                newLocalRot = _PuzzleParent.WheelDegreeInterval;
             }
-            else if (newZ < 0)
+            else if (newLocalRot < 0)
             {
-                newZ = 360 + newZ;
+                newLocalRot = 360 + newLocalRot;
             }
 
-            _LocalRot = newZ;
+            _LocalRot = newLocalRot;
             transform.localRotation = Quaternion.Euler(new Vector3(_LocalRot, 0f, 0f));
         }
         else if (inSwipeType == SwipeType.HorizontalPositive)
         {
-            float newZ = (_LocalRot + _PuzzleParent.WheelDegreeInterval);
+            float newLocalRot = (_LocalRot + _PuzzleParent.WheelDegreeInterval);
             // Only values above 360 wrap, so exactly 360 is kept. For this reason HandleMoveMade
             // accepts both 0 and 360 as solved.
-            if (newZ > 360)
+            if (newLocalRot > 360)
             {
-                newZ = _PuzzleParent.WheelDegreeInterval;
+                newLocalRot = _PuzzleParent.WheelDegreeInterval;
             }
-            else if (newZ < 0)
+            else if (newLocalRot < 0)
             {
-                newZ = 360 + newZ;
+                newLocalRot = 360 + newLocalRot;
             }
 
-            _LocalRot = newZ;
+            _LocalRot = newLocalRot;
             transform.localRotation = Quaternion.Euler(new Vector3(_LocalRot, 0f, 0f));
         }
 

@@ -231,18 +231,18 @@ public class BathroomDoorHandle : MonoBehaviour, IPuzzle, ISelectable
     {
         // The prefab is loaded by name from Resources. If it is missing, the error is logged and
         // no key appears, but the state change around the call still happens.
-        GameObject stampPrefab = Resources.Load<GameObject>(_KeyToSpawnPrefabName);
-        if (stampPrefab == null)
+        GameObject keyPrefab = Resources.Load<GameObject>(_KeyToSpawnPrefabName);
+        if (keyPrefab == null)
         {
             Debug.LogError("Prefab " + _KeyToSpawnPrefabName + " is missing from resources");
         }
         else
         {
-            GameObject newStamp = Instantiate(stampPrefab);
+            GameObject newKey = Instantiate(keyPrefab);
             // Parenting to the keyhole with a zero local offset puts the key exactly at
             // _KeyHolePosition and makes it follow that transform.
-            newStamp.transform.parent = _KeyHolePosition;
-            newStamp.transform.localPosition = Vector3.zero;
+            newKey.transform.parent = _KeyHolePosition;
+            newKey.transform.localPosition = Vector3.zero;
         }
     }
 

@@ -213,7 +213,7 @@ public class BathroomScare : MonoBehaviour
 
                     _State = ScareState.Done;
                     PersistentData.Instance.AddScaresSeen(_UniqueName);
-                    ActivateHouseScene();
+                    ActivateInterrogationRoomScene();
                 }
 
                 break;
@@ -251,7 +251,7 @@ public class BathroomScare : MonoBehaviour
             {
                 // The next scene starts loading in the background once the shower has faded out,
                 // well before it is activated.
-                StartCoroutine(LoadHouseAsync());
+                StartCoroutine(LoadInterrogationRoomAsync());
 
                 _ShowerAudio.volume = 1;
                 _ShowerAudio.clip = _ShowerOffClip;
@@ -312,15 +312,15 @@ public class BathroomScare : MonoBehaviour
         fadeThis.Stop();
     }
 
-	private void ActivateHouseScene()
+	private void ActivateInterrogationRoomScene()
 	{
         ScreenFadeManager.main.End(_LevelLoadASync);
     }
 
-    private IEnumerator LoadHouseAsync()
+    private IEnumerator LoadInterrogationRoomAsync()
     {
         _LevelLoadASync = SceneManager.LoadSceneAsync("InterrogationRoom");
-        // Activation is held back here and left to ActivateHouseScene.
+        // Activation is held back here and left to ActivateInterrogationRoomScene.
         _LevelLoadASync.allowSceneActivation = false;
         yield return _LevelLoadASync;
     }

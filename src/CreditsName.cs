@@ -9,7 +9,7 @@ using UnityEngine.Analytics;
 public class CreditsName : MonoBehaviour
 {
     private float timer;
-    private float timer2;
+    private float fadeOutTimer;
     private float time = 2.5f;
 
     private bool textPause;
@@ -76,14 +76,14 @@ public class CreditsName : MonoBehaviour
         // This is an independent branch with its own timer so it can run alongside the red fade.
         if (fadeOut == true)
         {
-            timer2 += Time.deltaTime;
+            fadeOutTimer += Time.deltaTime;
             // Goes from 0 down to -1 over 1.5 s, undoing the dilate-in.
-            text.renderer.material.SetFloat("_FaceDilate", -timer2 / time);
-            if (timer2 > time)
+            text.renderer.material.SetFloat("_FaceDilate", -fadeOutTimer / time);
+            if (fadeOutTimer > time)
             {
                 fadeOut = false;
                 fadeOutComplete = true;
-                timer2 = 0;
+                fadeOutTimer = 0;
             }
         }
         if(fadeOutComplete == true)

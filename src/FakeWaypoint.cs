@@ -32,11 +32,11 @@ public class FakeWaypoint : MonoBehaviour , ISelectable
 	public void OnEnable()
 	{
 		_State = MaterialState.FadingIn;
-		Vector3 playerDir = GameInstance.Instance.CurrentPlayer.gameObject.transform.position;
-		playerDir.y = 0;
-		Vector3 dollDir = transform.position;
-		dollDir.y = 0;
-		Vector3 dirToPlayer = playerDir - dollDir;	
+		Vector3 playerPos = GameInstance.Instance.CurrentPlayer.gameObject.transform.position;
+		playerPos.y = 0;
+		Vector3 waypointPos = transform.position;
+		waypointPos.y = 0;
+		Vector3 dirToPlayer = playerPos - waypointPos;	
 		dirToPlayer.Normalize();
 		transform.rotation = Quaternion.LookRotation(dirToPlayer);
 		// LookRotation points the local forward axis at the player. The extra 90 degrees about up

@@ -45,7 +45,7 @@ public class InventoryInterface : MonoBehaviour
 		SubscribeDelegates();
 
 		_InventoryRoom = FindObjectOfType<InventoryRoom>();
-		List<string> inventoryObjects = Inventory.Instance.GetPrefabNames();
+		List<string> prefabNames = Inventory.Instance.GetPrefabNames();
 
 		int count = 0;
 		int i = 0;
@@ -54,10 +54,10 @@ public class InventoryInterface : MonoBehaviour
 		float currentYRotation = _HeadCamera.transform.rotation.eulerAngles.y / 360f;
 
 		float yOffset = -0.3f;
-		for (i = 0; i < inventoryObjects.Count; i++)
+		for (i = 0; i < prefabNames.Count; i++)
 		{
 			var parentName = Inventory.Instance.GetInventoryParent(i);
-			InventoryMenuItem inventoryObj = Resources.Load<InventoryMenuItem>(inventoryObjects[i]);
+			InventoryMenuItem inventoryObj = Resources.Load<InventoryMenuItem>(prefabNames[i]);
 
 			// Items with a parent share one wheel entry; if the parent is already placed, only its
 			// child object is turned on.
@@ -69,7 +69,7 @@ public class InventoryInterface : MonoBehaviour
 					if(_InventoryObjects[k].name == parentName)
 					{
 						inventoryObj = null;
-						_InventoryObjects[k].ActivateChildObject(inventoryObjects[i]);
+						_InventoryObjects[k].ActivateChildObject(prefabNames[i]);
 					}
 				}
 			}
@@ -100,17 +100,17 @@ public class InventoryInterface : MonoBehaviour
 
 				count++;
 
-				Vector3 yPosition = InventoryWheelParent.position + new Vector3(localX, yOffset, localZ);
+				Vector3 slotPosition = InventoryWheelParent.position + new Vector3(localX, yOffset, localZ);
 				
 				var newObj = Instantiate(inventoryObj);
-				newObj.transform.position = yPosition;
+				newObj.transform.position = slotPosition;
 				newObj.transform.SetParent(_InventoryObjectsParent.transform);
 				newObj.name = inventoryObj.name;
 				_InventoryObjects.Add(newObj);
 
 				if (!string.IsNullOrEmpty(parentName))
 				{
-					newObj.ActivateChildObject(inventoryObjects[i]);
+					newObj.ActivateChildObject(prefabNames[i]);
 				}
 			}
 		}
@@ -139,10 +139,10 @@ public class InventoryInterface : MonoBehaviour
 			float localX = Mathf.Sin(angle) * _InventoryWheelRadius;
 			float localZ = Mathf.Cos(angle) * _InventoryWheelRadius;
 
-			Vector3 yPosition = InventoryWheelParent.position + new Vector3(localX, yOffset, localZ);
+			Vector3 slotPosition = InventoryWheelParent.position + new Vector3(localX, yOffset, localZ);
 
 			var newObj = Instantiate(_ConstantObjectPrefabs[p]);
-			newObj.transform.position = yPosition;
+			newObj.transform.position = slotPosition;
 			newObj.transform.SetParent(_InventoryObjectsParent.transform);
 			newObj.name = _ConstantObjectPrefabs[p].name;
 			_InventoryObjects.Add(newObj);

@@ -21,7 +21,7 @@ public class LogoIntroManager : MonoBehaviour
     {
         screenFade = (GameObject.Find("FadeToBlack").GetComponent("GUITexture")) as GUITexture;
 
-        StartCoroutine(LoadHouseAsync());
+        StartCoroutine(LoadInterrogationRoomAsync());
     }
 
 	/// <summary>
@@ -64,19 +64,19 @@ public class LogoIntroManager : MonoBehaviour
             // finished loading.
             if (timer > time && _LevelLoadASync.progress >= 0.9f)
             {
-                ActivateHouseScene();
+                ActivateInterrogationRoomScene();
                 StartCoroutine(FadeOut(1.0f, music, 1.0f));
 				fadein = false;
             }
 		}
 	}
 
-    void ActivateHouseScene()
+    void ActivateInterrogationRoomScene()
     {
         ScreenFadeManager.main.End(_LevelLoadASync);
     }
 
-    IEnumerator LoadHouseAsync()
+    IEnumerator LoadInterrogationRoomAsync()
     {
         _LevelLoadASync = SceneManager.LoadSceneAsync("InterrogationRoom");
         // Holds the loaded scene back until the intro ends.

@@ -204,18 +204,18 @@ public class PersistentData
 	{
 		// Stays true until a name matches. Every match is replaced, and with no match the object
 		// is appended.
-		bool bInList = true;
+		bool bNotInList = true;
 
 		for (int i = 0; i < _Data.SelectableObjects.Count; ++i)
 		{
 			if (_Data.SelectableObjects[i].Name == inSerializeObject.Name)
 			{
-				bInList = false;
+				bNotInList = false;
 				_Data.SelectableObjects[i] = inSerializeObject;
 			}
 		}
 
-		if (bInList)
+		if (bNotInList)
 		{
 			_Data.SelectableObjects.Add(inSerializeObject);
 		}	
@@ -240,19 +240,19 @@ public class PersistentData
 
 	public void UpdatePuzzle(IPuzzle inPuzzle)
 	{
-		bool bInList = true;
+		bool bNotInList = true;
 
 		for (int i = 0; i < _Data.Puzzles.Count; ++i)
 		{
 			SerializablePuzzle cached = JsonUtility.FromJson<SerializablePuzzle>(_Data.Puzzles[i]);
 			if (cached.Name == inPuzzle.GetName())
 			{
-				bInList = false;
+				bNotInList = false;
 				_Data.Puzzles[i] = JsonUtility.ToJson(new SerializablePuzzle(inPuzzle));
 			}
 		}
 
-		if (bInList)
+		if (bNotInList)
 		{
 			_Data.Puzzles.Add(JsonUtility.ToJson(new SerializablePuzzle(inPuzzle)));
 		}

@@ -567,11 +567,11 @@ public class Player : MonoBehaviour
         {
             // On recenter the body is turned to match the head's horizontal right vector from
             // about five frames earlier, read before this frame's sample overwrites that slot.
-            Vector3 avgRight = rightBuffer[bufferIx];
-            avgRight.y = 0;
-            avgRight.Normalize();
+            Vector3 oldestRight = rightBuffer[bufferIx];
+            oldestRight.y = 0;
+            oldestRight.Normalize();
 
-            transform.rotation *= Quaternion.FromToRotation(Vector3.right, avgRight);
+            transform.rotation *= Quaternion.FromToRotation(Vector3.right, oldestRight);
         }
 
         rightBuffer[bufferIx] = InputTracking.GetLocalRotation(VRNode.Head) * Vector3.right;

@@ -200,15 +200,15 @@ public class SinkPuzzle : MonoBehaviour, ISelectable, IPuzzle
     {
         // The handle is loaded by name from a Resources folder; a missing prefab is logged, and
         // _SinkHandle then stays unset.
-        var _FaucetHandle = Resources.Load<GameObject>(_SinkHandleToSpawnPrefabName);
+        var handlePrefab = Resources.Load<GameObject>(_SinkHandleToSpawnPrefabName);
 
-        if(_FaucetHandle == null)
+        if(handlePrefab == null)
         {
             Debug.LogError("Prefab " + _SinkHandleToSpawnPrefabName + " is missing from resources");
             return;
         }
 
-        _SinkHandle = Instantiate(_FaucetHandle);
+        _SinkHandle = Instantiate(handlePrefab);
         // Parenting and then zeroing the local position places the handle exactly at
         // _SinkHandlePosition.
         _SinkHandle.transform.parent = _SinkHandlePosition;

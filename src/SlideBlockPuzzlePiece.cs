@@ -89,11 +89,11 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
             {
                 if (isWinningMove == true)
                 {
-                    Vector3 originalLocalPosition = transform.localPosition;
+                    Vector3 newLocalPosition = transform.localPosition;
                     // The winner slides out two cells along local Z and is reparented, and its
                     // grid cells are not updated after this.
-                    originalLocalPosition.z -= _PuzzleMoveAmount * 2.0f;
-                    transform.localPosition = originalLocalPosition;
+                    newLocalPosition.z -= _PuzzleMoveAmount * 2.0f;
+                    transform.localPosition = newLocalPosition;
 
                     foreach (var renderer in _Renderers)
                     {
@@ -105,10 +105,10 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
 
                 else if (inSwipeType == SwipeType.HorizontalPositive)
                 {
-                    Vector3 originalLocalPosition = transform.localPosition;
+                    Vector3 newLocalPosition = transform.localPosition;
                     // Local X runs opposite to the grid X, so a positive grid move lowers local X.
-                    originalLocalPosition.x -= _PuzzleMoveAmount;
-                    transform.localPosition = originalLocalPosition;
+                    newLocalPosition.x -= _PuzzleMoveAmount;
+                    transform.localPosition = newLocalPosition;
 
                     if (isWinningMove == false)
                     {
@@ -118,9 +118,9 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
 
                 else if (inSwipeType == SwipeType.HorizontalNegative)
                 {
-                    Vector3 originalLocalPosition = transform.localPosition;
-                    originalLocalPosition.x += _PuzzleMoveAmount;
-                    transform.localPosition = originalLocalPosition;
+                    Vector3 newLocalPosition = transform.localPosition;
+                    newLocalPosition.x += _PuzzleMoveAmount;
+                    transform.localPosition = newLocalPosition;
 
                     if (isWinningMove == false)
                     {
@@ -130,9 +130,9 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
 
                 else if (inSwipeType == SwipeType.VerticalNegative)
                 {
-                    Vector3 originalLocalPosition = transform.localPosition;
-                    originalLocalPosition.z -= _PuzzleMoveAmount;
-                    transform.localPosition = originalLocalPosition;
+                    Vector3 newLocalPosition = transform.localPosition;
+                    newLocalPosition.z -= _PuzzleMoveAmount;
+                    transform.localPosition = newLocalPosition;
 
                     if (isWinningMove == false)
                     {
@@ -142,9 +142,9 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
 
                 else if (inSwipeType == SwipeType.VerticalPositive)
                 {
-                    Vector3 originalLocalPosition = transform.localPosition;
-                    originalLocalPosition.z += _PuzzleMoveAmount;
-                    transform.localPosition = originalLocalPosition;
+                    Vector3 newLocalPosition = transform.localPosition;
+                    newLocalPosition.z += _PuzzleMoveAmount;
+                    transform.localPosition = newLocalPosition;
 
                     if (isWinningMove == false)
                     {

@@ -49,10 +49,10 @@ public class WaypointActivator : MonoBehaviour
 	
 	private void SetWaypointsOfRoomTypeActive(Waypoint.Room inRoom, bool inSetActive)
 	{
-		List<Waypoint> toPopulate;
-		if (_WaypointsByRoom.TryGetValue(inRoom, out toPopulate))
+		List<Waypoint> roomWaypoints;
+		if (_WaypointsByRoom.TryGetValue(inRoom, out roomWaypoints))
 		{
-			foreach(Waypoint currWaypoint in toPopulate)
+			foreach(Waypoint currWaypoint in roomWaypoints)
 			{
 				currWaypoint.gameObject.SetActive(inSetActive);
 			}
