@@ -45,7 +45,7 @@ public class ArmoireDoorPuzzleAddRingFromInventory : MonoBehaviour, ISelectable
 
         // Relies on the enum order, so Started and every later state, such as Completed, hide this
         // interactor.
-        if ((int)ps >= (int)PuzzleState.Started)
+        if (ps >= PuzzleState.Started)
         {
             _Collider.enabled = false;
         }

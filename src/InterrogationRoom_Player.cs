@@ -181,7 +181,6 @@ public class InterrogationRoom_Player : MonoBehaviour
 				hitInfo.collider.gameObject)
 			{
 				ISelectable selectableObject = hitInfo.collider.gameObject.GetComponent(typeof(ISelectable)) as ISelectable;
-				InterrogationRoom_SelectableObject selectableObjectType = hitInfo.collider.gameObject.GetComponent(typeof(InterrogationRoom_SelectableObject)) as InterrogationRoom_SelectableObject;
 
 				if (selectableObject != null)
 				{

@@ -97,7 +97,7 @@ public class LocalizationManager
 		foreach (string line in lines) 
 		{
 			//if the line is empty it will cause the game to crash, this if fixes that
-			if (line == string.Empty || line == string.Empty)
+			if (line == string.Empty)
 			{
 				continue;
 			}

@@ -31,7 +31,7 @@ public class LookCheckScare : MonoBehaviour
     {
 		Ray ray = new Ray(player.transform.position, player.transform.forward);
 		// Scene-view aid only; it draws 4 units, while the visibility test reaches 5.
-		Debug.DrawLine(ray.origin, ray.origin + new Vector3(ray.direction.x, ray.direction.y, ray.direction.z) * 4.0f, Color.cyan);
+		Debug.DrawLine(ray.origin, ray.origin + ray.direction * 4.0f, Color.cyan);
 
         // When off, seen keeps its last value and nothing turns.
         if (lookUpdateObj)

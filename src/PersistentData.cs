@@ -131,8 +131,7 @@ public class PersistentData
 		{
 			string FileContents = System.IO.File.ReadAllText(FilePath);
 			// Fields missing from the file keep their initialiser values.
-			DataBlob Cached = JsonUtility.FromJson<DataBlob>(FileContents);
-			_Data = Cached;
+			_Data = JsonUtility.FromJson<DataBlob>(FileContents);
 		}
 	}
 

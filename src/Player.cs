@@ -684,7 +684,7 @@ public class Player : MonoBehaviour
         PreviousState = CurrentState;
         CurrentState = State.Inventory;
 
-        GameObject instantiatedInventory = Instantiate(_InventoryPrefab.gameObject, _InventorySpawnPoint.transform.position, Quaternion.identity) as GameObject;
+        GameObject instantiatedInventory = Instantiate(_InventoryPrefab.gameObject, _InventorySpawnPoint.transform.position, Quaternion.identity);
         InventoryInterface inventoryInterface = instantiatedInventory.GetComponent<InventoryInterface>();
         inventoryInterface.InventoryWheelParent = _InventorySpawnPoint;
 

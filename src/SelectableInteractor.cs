@@ -88,7 +88,7 @@ public class SelectableInteractor : MonoBehaviour, ISelectable
 			return;
 
         // Nothing happens while another object is currently selected.
-        if (!!GameInstance.Instance.CurrentlySelectedObject)
+        if (GameInstance.Instance.CurrentlySelectedObject != null)
             return;
 
 		if( !_HasPlayedAnim )

@@ -124,9 +124,7 @@ public class SelectableInventoryItem : MonoBehaviour, ISelectable, IFromSpawner
 	private void Start()
 	{
 		// Needs a WaypointActivator in the scene; the named waypoint is resolved once here.
-		var tmpObj = FindObjectOfType<WaypointActivator>();
-		
-		_AssociatedWaypoint = tmpObj.FindWaypointByName(_WaypointName);
+		_AssociatedWaypoint = FindObjectOfType<WaypointActivator>().FindWaypointByName(_WaypointName);
 		
 		_OriginalScale = transform.localScale;
 		
@@ -225,7 +223,7 @@ public class SelectableInventoryItem : MonoBehaviour, ISelectable, IFromSpawner
 		
 		// While another object is selected, only items whose parent name matches that object
 		// react; an empty parent name never does.
-		if(!!GameInstance.Instance.CurrentlySelectedObject)
+		if(GameInstance.Instance.CurrentlySelectedObject != null)
 		{
 			if(GameInstance.Instance.CurrentlySelectedObject.UniqueName != _SelectableObjectParentName || string.IsNullOrEmpty(_SelectableObjectParentName))
 				return;
@@ -317,7 +315,7 @@ public class SelectableInventoryItem : MonoBehaviour, ISelectable, IFromSpawner
 		if(_AssociatedWaypoint != null && GameInstance.Instance.CurrentPlayer.CurrentWaypoint != _AssociatedWaypoint)
 			return;
 		
-		if(!!GameInstance.Instance.CurrentlySelectedObject)
+		if(GameInstance.Instance.CurrentlySelectedObject != null)
 		{
 			if(GameInstance.Instance.CurrentlySelectedObject.UniqueName != _SelectableObjectParentName || string.IsNullOrEmpty(_SelectableObjectParentName))
 				return;

@@ -217,9 +217,7 @@ public class SinkPuzzle : MonoBehaviour, ISelectable, IPuzzle
 
     private void Start()
     {
-        var SinkPuzzleState = PersistentData.Instance.GetPuzzleState(this);
-
-        HandlePuzzleStateFromData(SinkPuzzleState);
+        HandlePuzzleStateFromData(PersistentData.Instance.GetPuzzleState(this));
 
         if(_CustomSubtitleObject != null)
         {

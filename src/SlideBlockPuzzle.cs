@@ -169,15 +169,11 @@ public class SlideBlockPuzzle : MonoBehaviour, IPuzzle
 
     public void DisableAllColliders()
     {
-        Collider controllerCollider = this.GetComponent<Collider>();
-
-        controllerCollider.enabled = false;
+        this.GetComponent<Collider>().enabled = false;
 
         foreach (var puzzlePiece in _PuzzlePieces)
         {
-            Collider myCollider = puzzlePiece.GetComponent<Collider>();
-
-            myCollider.enabled = false;
+            puzzlePiece.GetComponent<Collider>().enabled = false;
         }
     }
 

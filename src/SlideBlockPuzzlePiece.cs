@@ -184,8 +184,8 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
     {
         if (_IsSelected)
         {
-            float horizontalDistance = GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.x - _StartPosition.x; ;
-            float verticalDistance = GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.y - _StartPosition.y; ;
+            float horizontalDistance = GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.x - _StartPosition.x;
+            float verticalDistance = GameInstance.Instance.CurrentPlayer.InteractionCursor.transform.position.y - _StartPosition.y;
 
             if (Mathf.Abs(horizontalDistance) > _MoveThreshold)
             {
@@ -200,7 +200,7 @@ public class SlideBlockPuzzlePiece : SelectableInteractor
             if (Mathf.Abs(verticalDistance) > _MoveThreshold)
             {
                 SwipeType swipeType = (verticalDistance > 0) ? SwipeType.VerticalNegative : SwipeType.VerticalPositive;
-                OnPieceMoved(swipeType); ;
+                OnPieceMoved(swipeType);
             }
         }
     }
